@@ -552,7 +552,7 @@ namespace Megalopolis
                 {
                     // Reads from the title location rather than the user container, so the
                     // container opened above is not used for the path.
-                    string fp = Path.Combine(StorageContainer.TitleLocation + path, filename);
+                    string fp = Path.Combine(StorageContainer.TitleLocation + path.Replace('\\', Path.DirectorySeparatorChar), filename);
                     long fileLength;
                     FileStream fi;
 
@@ -607,7 +607,7 @@ namespace Megalopolis
         /// </summary>
         public static bool LoadSettingsFromGame<T>(ref T objectType, string path, string filename)
         {
-            string fp = Path.Combine(StorageContainer.TitleLocation + path, filename);
+            string fp = Path.Combine(StorageContainer.TitleLocation + path.Replace('\\', Path.DirectorySeparatorChar), filename);
             long fileLength;
             FileStream fi;
 

@@ -1,0 +1,31 @@
+// Stand-in for the XNA Framework 3.1: GameTime, the snapshot of timing values handed to Update and Draw.
+using System;
+
+namespace Microsoft.Xna.Framework
+{
+    public class GameTime
+    {
+        TimeSpan totalRealTime;
+        TimeSpan elapsedRealTime;
+        TimeSpan totalGameTime;
+        TimeSpan elapsedGameTime;
+
+        public GameTime()
+        {
+        }
+
+        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        {
+            this.totalRealTime = totalRealTime;
+            this.elapsedRealTime = elapsedRealTime;
+            this.totalGameTime = totalGameTime;
+            this.elapsedGameTime = elapsedGameTime;
+        }
+
+        public TimeSpan TotalRealTime { get { return totalRealTime; } }
+        public TimeSpan ElapsedRealTime { get { return elapsedRealTime; } }
+        public TimeSpan TotalGameTime { get { return totalGameTime; } }
+        public TimeSpan ElapsedGameTime { get { return elapsedGameTime; } }
+        public bool IsRunningSlowly { get { return false; } }
+    }
+}

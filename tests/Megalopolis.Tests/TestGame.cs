@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
+using Xunit;
+
+// The game keeps its state in static fields, so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Megalopolis.Tests
+{
+    /// <summary>
+    /// Starts the game as Program does and drives it frame by frame through the stand-in's input queue.
+    /// </summary>
+    public class TestGame : IDisposable
+    {
+        public readonly global::Megalopolis.Megalopolis Game;
+
+        public TestGame()
+        {
+            InputQueue.Clear();
+            TextOutput.Echo = false;
+            Guide.SimulateTrialMode = true;
+            StorageDevice.SaveRoot = Path.Combine(Path.GetTempPath(), "MegalopolisTests", Guid.NewGuid().ToString("N"));
+            Game = new global::Megalopolis.Megalopolis();
+        }
+
+        /// <summary>The strings drawn in the last frame, one a line.</summary>
+        public string Text
+        {
+            get { return string.Join("\n", TextOutput.LastFrame ?? new string[0]); }
+        }
+
+        public void Tick(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Game.Tick();
+            }
+        }
+
+        /// <summary>Queues an input line, e.g. "A" or "DPadDown", and runs the frames it is held plus one.</summary>
+        public void Press(string line)
+        {
+            InputQueue.Enqueue(line);
+            Tick(2);
+        }
+
+        /// <summary>Ticks until the condition holds; false when it still fails after the given frames.</summary>
+        public bool TickUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                {
+                    return true;
+                }
+                Game.Tick();
+            }
+            return condition();
+        }
+
+        /// <summary>Ticks until the drawn text holds the given string.</summary>
+        public bool TickUntilText(string text, int maxFrames)
+        {
+            return TickUntil(delegate { return Text.Contains(text); }, maxFrames);
+        }
+
+        /// <summary>Starts the game and goes through the title prompt and the sign-in to the main menu.</summary>
+        public void ToMainMenu()
+        {
+            Assert.True(TickUntilText("Press", 3000), Text);
+            Press("A");
+            Assert.True(TickUntilText("Quit Game", 3000), Text);
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+            InputQueue.Clear();
+            Guide.SimulateTrialMode = true;
+        }
+    }
+}
