@@ -40,7 +40,18 @@ namespace Microsoft.Xna.Framework
         public bool Enabled
         {
             get { return enabled; }
-            set { enabled = value; }
+            set
+            {
+                if (enabled != value)
+                {
+                    enabled = value;
+                    OnEnabledChanged(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        protected virtual void OnEnabledChanged(object sender, EventArgs args)
+        {
         }
 
         public int UpdateOrder
