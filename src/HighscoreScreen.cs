@@ -428,9 +428,8 @@ namespace Megalopolis
                 {
                     // Each counter moves by one step of value / (0.75 * 60) = value / 45 per
                     // update, so at 60 updates a second it reaches its target in about 0.75 s.
-                    // Integer division makes the step 0 for any value below 45 in size, and such a
-                    // counter then never moves and is only ever set by the clamp.
-                    scoreCounters[i] += scoreValues[i] / (Int32)(showCountingTimer * 60f);
+                    // The sign adds one more, so a value below 45 in size still moves.
+                    scoreCounters[i] += scoreValues[i] / (Int32)(showCountingTimer * 60f) + Math.Sign(scoreValues[i]);
 
                     // Negative targets, such as a negative final score, count downward, so the
                     // clamp has to test the other way. playSound stays true while any counter is

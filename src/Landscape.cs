@@ -22,6 +22,7 @@ namespace Megalopolis
         ////////////////////////////////////////////////
         /// PROPERTIES
         ////////////////////////////////////////////////
+        public const int kachelSize = 32; // Size of one map tile in world units
         public static float[,] MedianPointInCellTable = new float[32, 32];
         public static float[,] HeighestPointInCellTable = new float[32, 32];
 

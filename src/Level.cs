@@ -715,7 +715,7 @@ namespace Megalopolis
                                 StartForestFire();
                             }
                             break;
-                        case 3:
+                        case 2:
                             StartDesert();
                             break;
                     }

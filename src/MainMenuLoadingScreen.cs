@@ -260,7 +260,7 @@ namespace Megalopolis
 
             /* If we are the only active screen, that means all the previous screens
                 are gone. Which means we're ready to load the MainMenu */
-            if (ScreenState == Megalopolis.ScreenState.Active &&
+            if (ScreenState == ScreenState.Active &&
                 ScreenManager.GetScreens().Length == 1)
             {
                 // Active and the only screen on the stack, so every earlier screen has finished

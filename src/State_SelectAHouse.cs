@@ -16,7 +16,7 @@ namespace Megalopolis
         {
             // The state only advances once the cursor holds a house; until then it waits every
             // frame.
-            if (GlobalSettings.CursorBuildingEnum == Megalopolis.Settings.BuildingEnumerator.House)
+            if (GlobalSettings.CursorBuildingEnum == Settings.BuildingEnumerator.House)
             {
                 GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text10;
                 // Resets the robot timer so the next tutorial text is shown from its start.

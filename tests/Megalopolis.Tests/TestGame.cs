@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -18,19 +19,42 @@ namespace Megalopolis.Tests
     {
         public readonly global::Megalopolis.Megalopolis Game;
 
+        // The last frame of the game before, which this game's text must not be taken from.
+        readonly string[] frameBefore;
+
         public TestGame()
         {
             InputQueue.Clear();
             TextOutput.Echo = false;
             Guide.SimulateTrialMode = true;
             StorageDevice.SaveRoot = Path.Combine(Path.GetTempPath(), "MegalopolisTests", Guid.NewGuid().ToString("N"));
+            // Each game loads the level data again, and Convert adds every level name anew.
+            GlobalSettings.levelNames.Clear();
+            // XboxManger keeps a container left open by the game before, in that game's save folder.
+            typeof(XboxManger).GetField("container", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // What the game before left behind when it was disposed in the middle of play: a pending
+            // save (of that game's settings), a paused level and a tutorial text.
+            GlobalSettings.playerIndexChoosen = false;
+            GlobalSettings.SaveSettingsRequested = false;
+            GlobalSettings.SaveHighscoreRequested = false;
+            GlobalSettings.gameIsPaused = false;
+            GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text01;
+            frameBefore = TextOutput.LastFrame;
             Game = new global::Megalopolis.Megalopolis();
         }
 
         /// <summary>The strings drawn in the last frame, one a line.</summary>
         public string Text
         {
-            get { return string.Join("\n", TextOutput.LastFrame ?? new string[0]); }
+            get
+            {
+                string[] frame = TextOutput.LastFrame;
+                if (frame == null || frame == frameBefore)
+                {
+                    return "";
+                }
+                return string.Join("\n", frame);
+            }
         }
 
         public void Tick(int frames)

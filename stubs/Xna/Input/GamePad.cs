@@ -10,7 +10,7 @@ namespace Microsoft.Xna.Framework.Input
         public static GamePadState GetState(PlayerIndex playerIndex)
         {
             if (playerIndex == PlayerIndex.One)
-                return new GamePadState(true, InputQueue.HeldButtons);
+                return new GamePadState(true, InputQueue.HeldButtons, InputQueue.HeldSticks);
             return new GamePadState();
         }
 

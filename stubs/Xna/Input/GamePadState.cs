@@ -9,11 +9,13 @@ namespace Microsoft.Xna.Framework.Input
     {
         private bool isConnected;
         private Buttons held;
+        private Vector2[] sticks;
 
-        internal GamePadState(bool isConnected, Buttons held)
+        internal GamePadState(bool isConnected, Buttons held, Vector2[] sticks)
         {
             this.isConnected = isConnected;
             this.held = held;
+            this.sticks = sticks;
         }
 
         public bool IsConnected
@@ -39,11 +41,14 @@ namespace Microsoft.Xna.Framework.Input
         {
             get
             {
+                // A stick pushed part way adds to the direction names.
+                Vector2 left = sticks == null ? Vector2.Zero : sticks[0];
+                Vector2 right = sticks == null ? Vector2.Zero : sticks[1];
                 return new GamePadThumbSticks(
-                    new Vector2(Axis(Input.Buttons.LeftThumbstickRight, Input.Buttons.LeftThumbstickLeft),
-                        Axis(Input.Buttons.LeftThumbstickUp, Input.Buttons.LeftThumbstickDown)),
-                    new Vector2(Axis(Input.Buttons.RightThumbstickRight, Input.Buttons.RightThumbstickLeft),
-                        Axis(Input.Buttons.RightThumbstickUp, Input.Buttons.RightThumbstickDown)));
+                    new Vector2(left.X + Axis(Input.Buttons.LeftThumbstickRight, Input.Buttons.LeftThumbstickLeft),
+                        left.Y + Axis(Input.Buttons.LeftThumbstickUp, Input.Buttons.LeftThumbstickDown)),
+                    new Vector2(right.X + Axis(Input.Buttons.RightThumbstickRight, Input.Buttons.RightThumbstickLeft),
+                        right.Y + Axis(Input.Buttons.RightThumbstickUp, Input.Buttons.RightThumbstickDown)));
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the XNA Framework 3.1: not part of XNA. It feeds the pad and keyboard from text lines.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -9,7 +10,9 @@ namespace Microsoft.Xna.Framework.Input
     /// <summary>
     /// Lines of input tokens, applied one after another. Each line is held for one frame, or for N
     /// frames when its last token is the number N. A Buttons name is held on PlayerIndex.One's pad,
-    /// SignOut signs the local profile out, any other token names a key. With nothing queued
+    /// LeftThumbstick=x,y or RightThumbstick=x,y pushes that stick part way (an analog stick reaches
+    /// every angle, the direction names only eight), SignOut signs the local profile out, any other
+    /// token names a key. With nothing queued
     /// nothing is pressed. Lines come from tests or from the standard input reader thread.
     /// </summary>
     public static class InputQueue
@@ -20,6 +23,7 @@ namespace Microsoft.Xna.Framework.Input
         // What the current line holds, and for how many more frames after this one.
         private static Buttons heldButtons;
         private static Keys[] heldKeys = new Keys[0];
+        private static Vector2[] heldSticks = new Vector2[2];
         private static int framesLeft;
 
         private static Thread readerThread;
@@ -27,6 +31,12 @@ namespace Microsoft.Xna.Framework.Input
         internal static Buttons HeldButtons
         {
             get { lock (sync) { return heldButtons; } }
+        }
+
+        // The sticks pushed part way by the current line: [0] left, [1] right.
+        internal static Vector2[] HeldSticks
+        {
+            get { lock (sync) { return heldSticks; } }
         }
 
         internal static Keys[] HeldKeys
@@ -55,6 +65,7 @@ namespace Microsoft.Xna.Framework.Input
                 lines.Clear();
                 heldButtons = 0;
                 heldKeys = new Keys[0];
+                heldSticks = new Vector2[2];
                 framesLeft = 0;
             }
         }
@@ -103,6 +114,7 @@ namespace Microsoft.Xna.Framework.Input
 
                 heldButtons = 0;
                 heldKeys = new Keys[0];
+                heldSticks = new Vector2[2];
                 if (lines.Count == 0)
                     return;
 
@@ -119,7 +131,15 @@ namespace Microsoft.Xna.Framework.Input
                 for (int i = 0; i < count; i++)
                 {
                     string token = tokens[i];
-                    if (token == "SignOut")
+                    string[] stick = token.Split('=', ',');
+                    float x, y;
+                    if (stick.Length == 3 && (stick[0] == "LeftThumbstick" || stick[0] == "RightThumbstick") &&
+                        float.TryParse(stick[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) &&
+                        float.TryParse(stick[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                    {
+                        heldSticks[stick[0] == "LeftThumbstick" ? 0 : 1] = new Vector2(x, y);
+                    }
+                    else if (token == "SignOut")
                     {
                         signOut = true;
                     }

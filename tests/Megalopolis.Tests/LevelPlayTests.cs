@@ -1,0 +1,117 @@
+using System;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Megalopolis.Tests
+{
+    /// <summary>
+    /// Story and free mode: Play > Story Mode / Free Mode lists the levels on SelectLevelScreen, a
+    /// chosen level plays, the pause menu shows its story on BriefingScreen, and a level that runs
+    /// out of time ends on the highscore screen.
+    /// </summary>
+    public class LevelPlayTests
+    {
+        /// <summary>From the main menu: Play, then the game mode entry, until the level list shows.</summary>
+        private static void OpenLevelList(TestGame game, bool isFreeMode)
+        {
+            game.ToMainMenu();
+            game.Press("A");
+            Assert.True(game.TickUntilText("Play Tutorial", 600), game.Text);
+            if (isFreeMode)
+            {
+                game.Press("DPadDown");
+            }
+            game.Press("A");
+            Assert.True(game.TickUntilText(isFreeMode ? "Select a level (in Free Mode)" : "Select a level (in Story Mode)", 600), game.Text);
+        }
+
+        /// <summary>Chooses the level's entry and waits until it plays.</summary>
+        private static void PlayLevel(TestGame game, int levelID)
+        {
+            for (int i = 1; i < levelID; i++)
+            {
+                game.Press("DPadDown");
+            }
+            game.Press("A");
+            Assert.True(game.TickUntil(delegate { return GlobalSettings.currentLevel != null && GlobalSettings.currentLevel.levelID == levelID && game.Text.Contains("09:5"); }, 3000), game.Text);
+        }
+
+        [Fact]
+        public void FreeModeListsTheLevelsWithOnlyTheTrialsOpenAndPlaysOne()
+        {
+            using (TestGame game = new TestGame())
+            {
+                OpenLevelList(game, true);
+
+                for (int levelID = 1; levelID < Settings.numberOfLevels; levelID++)
+                {
+                    string entry = Settings.allLevelSettings[levelID].levelName;
+                    Assert.Contains(GlobalSettings.levelAvailableInTrialMode[levelID] ? entry + "\n" : entry + " (locked)", game.Text + "\n");
+                }
+
+                PlayLevel(game, 2);
+                Assert.True(GlobalSettings.isFreeMode);
+                Assert.Equal(2, GlobalSettings.CurrentLevelID);
+            }
+        }
+
+        [Fact]
+        public void StoryModeLevelPlaysAndShowsItsStoryFromThePauseMenu()
+        {
+            using (TestGame game = new TestGame())
+            {
+                Guide.SimulateTrialMode = false;
+                OpenLevelList(game, false);
+                Assert.DoesNotContain(Settings.allLevelSettings[1].levelName + " (locked)", game.Text);
+                Assert.Contains(Settings.allLevelSettings[2].levelName + " (locked)", game.Text);
+
+                PlayLevel(game, 1);
+                Assert.False(GlobalSettings.isFreeMode);
+
+                game.Press("Start");
+                Assert.True(game.TickUntilText("Show Story Text", 300), game.Text);
+                game.Press("DPadDown");
+                game.Press("DPadDown");
+                game.Press("A");
+                string briefing = Settings.allLevelSettings[1].briefing[0].Split('\n')[0];
+                Assert.True(game.TickUntilText(briefing, 300), game.Text);
+
+                game.Press("B");
+                Assert.True(game.TickUntil(delegate { return !game.Text.Contains(briefing) && game.Text.Contains("Show Story Text"); }, 300), game.Text);
+            }
+        }
+
+        [Fact]
+        public void LevelOutOfTimeTakesANameForTheHighscoreAndUnlocksTheNextLevel()
+        {
+            using (TestGame game = new TestGame())
+            {
+                Guide.SimulateTrialMode = false;
+                OpenLevelList(game, false);
+                PlayLevel(game, 1);
+
+                // The level's clock is set to its last two seconds, with money enough to beat the
+                // lowest score of the table.
+                GlobalSettings.currentLevel.currentMoney = 1000000;
+                GlobalSettings.currentLevel.elapsedGameTime = TimeSpan.FromSeconds(Settings.allLevelSettings[1].timeLimit - 2);
+                Assert.True(game.TickUntilText("Your Score:", 3000), game.Text);
+                Assert.True(GlobalSettings.currentLevel.gameOverByTimelimit);
+
+                // Y opens the keyboard, which takes the next line as the typed name.
+                game.Press("Y");
+                InputQueue.Enqueue("Tester");
+                game.Tick(2);
+                game.Press("A");
+                Assert.True(game.TickUntilText("Tester", 300), game.Text);
+                Assert.Equal(GlobalSettings.PlayerScore, GlobalSettings.playerSettings.playerScoresStoryMode[1]);
+                Assert.True(GlobalSettings.playerSettings.playerStoryModeLevelUnlocked[2]);
+
+                // Back to the story mode's level list, with the next level open.
+                game.Press("A");
+                Assert.True(game.TickUntilText("Select a level (in Story Mode)", 3000), game.Text);
+                Assert.DoesNotContain(Settings.allLevelSettings[2].levelName + " (locked)", game.Text);
+            }
+        }
+    }
+}
