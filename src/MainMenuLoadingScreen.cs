@@ -292,6 +292,7 @@ namespace Megalopolis
 
                 /* Draws the studio logo.*/
                 spriteBatch.Draw(this.textureLogo, new Vector2(viewportSize.X / 2 - (this.textureLogo.Width / 2), viewportSize.Y / 2 - (this.textureLogo.Height / 2)), Color.White);
+                spriteBatch.DrawString(GlobalSettings.fontLarge, "Lantern Orbit Studio presents ...", msgPosition, color);
 
                 msgPosition.X = msgPosition.X + (msgSize.X + this.textureLoadingAnimation.Width / 16);
                 msgPosition.Y = msgPosition.Y + (msgSize.Y / 2) - 20;

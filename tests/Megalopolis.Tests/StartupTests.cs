@@ -19,19 +19,11 @@ namespace Megalopolis.Tests
     public class StartupTests
     {
         [Fact]
-        public void StartUpLoadsAndShowsTheTitlePrompt()
+        public void StartUpShowsTheLoadingTextThenASignsInAndOpensTheMainMenu()
         {
             using (TestGame game = new TestGame())
             {
-                Assert.True(game.TickUntilText("to start", 3000), game.Text);
-            }
-        }
-
-        [Fact]
-        public void ASignsInAndOpensTheMainMenu()
-        {
-            using (TestGame game = new TestGame())
-            {
+                Assert.True(game.TickUntilText("presents", 3000), game.Text);
                 game.ToMainMenu();
 
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
@@ -51,8 +43,32 @@ namespace Megalopolis.Tests
                 game.Press("A");
                 Assert.True(game.TickUntilText("Credits", 300), game.Text);
 
+                // Credits, the fourth entry, opens its screen; B closes it and B again leaves the sub menu.
+                game.Press("DPadDown");
+                game.Press("DPadDown");
+                game.Press("DPadDown");
+                game.Press("A");
+                Assert.True(game.TickUntilText("to Continue", 300), game.Text);
+                game.Press("B");
+                Assert.True(game.TickUntil(delegate { return !game.Text.Contains("to Continue") && game.Text.Contains("Credits"); }, 300), game.Text);
+
                 game.Press("B");
                 Assert.True(game.TickUntil(delegate { return !game.Text.Contains("Credits") && game.Text.Contains("Quit Game"); }, 300), game.Text);
+            }
+        }
+
+        [Fact]
+        public void QuitInTrialModeOpensThePurchaseScreen()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToMainMenu();
+                for (int i = 0; i < 4; i++)
+                    game.Press("DPadDown");
+                game.Press("A");
+
+                Assert.True(game.TickUntilText("to purchase", 300), game.Text);
+                Assert.True(Guide.IsTrialMode);
             }
         }
 
