@@ -65,7 +65,7 @@ namespace Megalopolis.Tests
             }
         }
 
-        /// <summary>Queues an input line, e.g. "A" or "DPadDown", and runs the frames it is held plus one.</summary>
+        /// <summary>Queues a one-frame input line, e.g. "A" or "DPadDown", and runs that frame and the next.</summary>
         public void Press(string line)
         {
             InputQueue.Enqueue(line);

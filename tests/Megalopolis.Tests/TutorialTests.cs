@@ -1,5 +1,3 @@
-using System.Reflection;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -8,7 +6,8 @@ namespace Megalopolis.Tests
     /// <summary>
     /// The tutorial, played through Play > Play Tutorial: GameplayScreen(0) creates the Tutorial and
     /// updates it every frame. Texts advance with the left trigger and the cursor moves with the
-    /// d-pad; buildings are ordered with the right trigger and stand after their build time.
+    /// d-pad; buildings are chosen with the right stick, ordered with the right trigger and stand
+    /// after their build time.
     /// </summary>
     public class TutorialTests
     {
@@ -47,31 +46,22 @@ namespace Megalopolis.Tests
             }
         }
 
+        // Stick vectors of the radial menu's icons, which sit 30 degrees apart counter-clockwise
+        // from the nuclear plant on the right.
+        private const string House = "-0.87,0.5";
+        private const string WaterTower = "-0.5,0.87";
+        private const string WindPlant = "0,1";
+        private const string Bulldozer = "0,-1";
+
         /// <summary>
-        /// Chooses a building in the radial menu and orders it with the right trigger. The stand-in
-        /// pushes a stick only fully along the axes and diagonals, which the menu reads as gaps
-        /// between most icons, so the choice is put into the radial menu's cursor directly.
+        /// Holds the right stick on a building of the radial menu until it is selected, then
+        /// orders it with the right trigger.
         /// </summary>
-        private static void Order(TestGame game, Settings.BuildingEnumerator building)
+        private static void Order(TestGame game, string stick)
         {
-            GameplayScreen screen = null;
-            foreach (IGameComponent component in game.Game.Components)
-            {
-                if (component is ScreenManager)
-                {
-                    foreach (GameScreen s in ((ScreenManager)component).GetScreens())
-                    {
-                        if (s is GameplayScreen)
-                        {
-                            screen = (GameplayScreen)s;
-                        }
-                    }
-                }
-            }
-            RadialGUI radialGUI = (RadialGUI)typeof(GameplayScreen).GetField("radialGUI", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
-            radialGUI.currentCursor = (int)building;
-            game.Tick(2);
-            game.Press("RightTrigger");
+            InputQueue.Enqueue("RightThumbstick=" + stick + " 20");
+            InputQueue.Enqueue("RightThumbstick=" + stick + " RightTrigger");
+            game.Tick(22);
         }
 
         private static void WaitFor(TestGame game, TutorialDisplay.TutorialText text, int maxFrames)
@@ -104,24 +94,24 @@ namespace Megalopolis.Tests
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text09);
 
                 // State_SelectAHouse and State_BuildAHouse.
-                Order(game, Settings.BuildingEnumerator.House);
+                Order(game, House);
                 WaitFor(game, TutorialDisplay.TutorialText.Text13, 600);
 
                 // State_MoveCursor3, State_RemoveABuilding, State_BuildAWatertower.
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text14);
                 MoveCursorTo(game, 18, 20);
                 Assert.Equal(TutorialDisplay.TutorialText.Text15, GlobalSettings.tutorialText);
-                Order(game, Settings.BuildingEnumerator.Bulldozer);
+                Order(game, Bulldozer);
                 WaitFor(game, TutorialDisplay.TutorialText.Text16, 600);
                 Assert.Equal(1, Settings.allLevelSettings[0].buildLimitations[7]);
-                Order(game, Settings.BuildingEnumerator.WaterTower);
+                Order(game, WaterTower);
                 Assert.Equal(TutorialDisplay.TutorialText.Text17, GlobalSettings.tutorialText);
                 Assert.False(GlobalSettings.ShowArrow);
                 WaitFor(game, TutorialDisplay.TutorialText.Text18, 600);
 
                 // State_UpgradeABuilding, State_ShowSlums.
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text20);
-                Order(game, Settings.BuildingEnumerator.WaterTower);
+                Order(game, WaterTower);
                 WaitFor(game, TutorialDisplay.TutorialText.Text22, 600);
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text26);
 
@@ -129,11 +119,11 @@ namespace Megalopolis.Tests
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text30);
                 MoveCursorTo(game, 16, 19);
                 Assert.Equal(TutorialDisplay.TutorialText.Text31, GlobalSettings.tutorialText);
-                Order(game, Settings.BuildingEnumerator.Bulldozer);
+                Order(game, Bulldozer);
                 Assert.True(game.TickUntil(delegate { return GlobalSettings.currentLevel.currentFields[19, 16].currentBuildingEnum == Settings.BuildingEnumerator.StubbedLand; }, 600));
-                Order(game, Settings.BuildingEnumerator.PowerPlantWind);
+                Order(game, WindPlant);
                 WaitFor(game, TutorialDisplay.TutorialText.Text33, 900);
-                Order(game, Settings.BuildingEnumerator.PowerPlantWind);
+                Order(game, WindPlant);
                 WaitFor(game, TutorialDisplay.TutorialText.Text35, 900);
 
                 // State_ShowInformation hands over to State_NaturalDisasters, which starts the storm.
