@@ -5,8 +5,8 @@ using System.Collections.Generic;
 namespace Microsoft.Xna.Framework.Audio
 {
     /// <summary>
-    /// A cue is prepared when made, plays until stopped (nothing ends by itself) and is disposed
-    /// once stopped. Variables keep the values set on them.
+    /// A cue plays until stopped (nothing ends by itself) and is disposed once stopped. Variables
+    /// keep the values set on them.
     /// </summary>
     public class Cue : IDisposable
     {
@@ -25,11 +25,6 @@ namespace Microsoft.Xna.Framework.Audio
         public string Name
         {
             get { return name; }
-        }
-
-        public bool IsPrepared
-        {
-            get { return !isPlaying && !isStopped; }
         }
 
         public bool IsPlaying
@@ -79,17 +74,6 @@ namespace Microsoft.Xna.Framework.Audio
         public void SetVariable(string name, float value)
         {
             variables[name] = value;
-        }
-
-        public float GetVariable(string name)
-        {
-            float value;
-            variables.TryGetValue(name, out value);
-            return value;
-        }
-
-        public void Apply3D(AudioListener listener, AudioEmitter emitter)
-        {
         }
 
         public void Dispose()

@@ -24,18 +24,6 @@ namespace Microsoft.Xna.Framework.Audio
             return new Cue(name);
         }
 
-        public void PlayCue(string name)
-        {
-            GetCue(name).Play();
-        }
-
-        public void PlayCue(string name, AudioListener listener, AudioEmitter emitter)
-        {
-            Cue cue = GetCue(name);
-            cue.Apply3D(listener, emitter);
-            cue.Play();
-        }
-
         public void Dispose()
         {
             isDisposed = true;

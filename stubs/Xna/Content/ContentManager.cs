@@ -101,7 +101,7 @@ namespace Microsoft.Xna.Framework.Content
                 throw new ContentLoadException("Error loading \"" + assetName + "\". No ContentTypeReader for " + typeof(T).Name + ".");
             }
             using (FileStream stream = File.OpenRead(path))
-            using (ContentReader input = new ContentReader(this, stream, assetName))
+            using (ContentReader input = new ContentReader(this, stream))
             {
                 return reader.Read(input, default(T));
             }
@@ -181,27 +181,14 @@ namespace Microsoft.Xna.Framework.Content
     public sealed class ContentReader : BinaryReader
     {
         ContentManager contentManager;
-        string assetName;
 
-        internal ContentReader(ContentManager contentManager, Stream input, string assetName)
+        internal ContentReader(ContentManager contentManager, Stream input)
             : base(input)
         {
             this.contentManager = contentManager;
-            this.assetName = assetName;
         }
 
         public ContentManager ContentManager { get { return contentManager; } }
-
-        public string AssetName { get { return assetName; } }
-
-        public Vector3 ReadVector3()
-        {
-            Vector3 v;
-            v.X = ReadSingle();
-            v.Y = ReadSingle();
-            v.Z = ReadSingle();
-            return v;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]

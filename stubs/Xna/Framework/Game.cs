@@ -57,8 +57,6 @@ namespace Microsoft.Xna.Framework
             set { isMouseVisible = value; }
         }
 
-        public TimeSpan TargetElapsedTime { get { return step; } }
-
         public void Run()
         {
             InputQueue.StartConsoleReader();

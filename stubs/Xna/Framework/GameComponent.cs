@@ -155,7 +155,6 @@ namespace Microsoft.Xna.Framework
     public sealed class GameComponentCollection : Collection<IGameComponent>
     {
         public event EventHandler<GameComponentCollectionEventArgs> ComponentAdded;
-        public event EventHandler<GameComponentCollectionEventArgs> ComponentRemoved;
 
         protected override void InsertItem(int index, IGameComponent item)
         {
@@ -169,24 +168,6 @@ namespace Microsoft.Xna.Framework
                 ComponentAdded(this, new GameComponentCollectionEventArgs(item));
             }
         }
-
-        protected override void RemoveItem(int index)
-        {
-            IGameComponent item = this[index];
-            base.RemoveItem(index);
-            if (ComponentRemoved != null)
-            {
-                ComponentRemoved(this, new GameComponentCollectionEventArgs(item));
-            }
-        }
-
-        protected override void ClearItems()
-        {
-            while (Count > 0)
-            {
-                RemoveItem(Count - 1);
-            }
-        }
     }
 
     public class GameServiceContainer : IServiceProvider
@@ -196,11 +177,6 @@ namespace Microsoft.Xna.Framework
         public void AddService(Type type, object provider)
         {
             services[type] = provider;
-        }
-
-        public void RemoveService(Type type)
-        {
-            services.Remove(type);
         }
 
         public object GetService(Type type)

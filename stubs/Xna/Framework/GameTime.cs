@@ -6,7 +6,6 @@ namespace Microsoft.Xna.Framework
     public class GameTime
     {
         TimeSpan totalRealTime;
-        TimeSpan elapsedRealTime;
         TimeSpan totalGameTime;
         TimeSpan elapsedGameTime;
 
@@ -17,15 +16,12 @@ namespace Microsoft.Xna.Framework
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
             this.totalRealTime = totalRealTime;
-            this.elapsedRealTime = elapsedRealTime;
             this.totalGameTime = totalGameTime;
             this.elapsedGameTime = elapsedGameTime;
         }
 
         public TimeSpan TotalRealTime { get { return totalRealTime; } }
-        public TimeSpan ElapsedRealTime { get { return elapsedRealTime; } }
         public TimeSpan TotalGameTime { get { return totalGameTime; } }
         public TimeSpan ElapsedGameTime { get { return elapsedGameTime; } }
-        public bool IsRunningSlowly { get { return false; } }
     }
 }

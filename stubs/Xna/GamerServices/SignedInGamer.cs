@@ -14,7 +14,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         private GamerPrivileges privileges = new GamerPrivileges();
         private AvatarDescription avatar = new AvatarDescription(AvatarBodyType.Male);
 
-        public static event EventHandler<SignedInEventArgs> SignedIn;
         public static event EventHandler<SignedOutEventArgs> SignedOut;
 
         internal SignedInGamer(string gamertag, PlayerIndex playerIndex)
@@ -29,11 +28,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         public bool IsSignedInToLive
-        {
-            get { return false; }
-        }
-
-        public bool IsGuest
         {
             get { return false; }
         }
@@ -54,17 +48,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Signs the local profile in on PlayerIndex.One unless it already is, and raises SignedIn.
+        /// Signs the local profile in on PlayerIndex.One unless it already is.
         /// </summary>
         internal static void SignInLocalProfile()
         {
             if (SignedInGamers[PlayerIndex.One] != null)
                 return;
 
-            SignedInGamer gamer = new SignedInGamer(Environment.UserName, PlayerIndex.One);
-            SignedInGamers.Add(gamer);
-            if (SignedIn != null)
-                SignedIn(null, new SignedInEventArgs(gamer));
+            SignedInGamers.Add(new SignedInGamer(Environment.UserName, PlayerIndex.One));
         }
 
         /// <summary>

@@ -134,14 +134,6 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         /// <summary>
-        /// The render target of the given index, null for the back buffer.
-        /// </summary>
-        public RenderTarget GetRenderTarget(int renderTargetIndex)
-        {
-            return renderTargets[renderTargetIndex];
-        }
-
-        /// <summary>
         /// Copies the back buffer into the texture (it stays blank here).
         /// </summary>
         public void ResolveBackBuffer(ResolveTexture2D resolveTarget)

@@ -29,12 +29,5 @@ namespace Microsoft.Xna.Framework.Input
         {
             return !IsKeyDown(key);
         }
-
-        public Keys[] GetPressedKeys()
-        {
-            if (keys == null)
-                return new Keys[0];
-            return (Keys[])keys.Clone();
-        }
     }
 }

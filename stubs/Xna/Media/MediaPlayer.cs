@@ -8,8 +8,6 @@ namespace Microsoft.Xna.Framework.Media
     {
         private static MediaState state = MediaState.Stopped;
         private static float volume = 1.0f;
-        private static bool isRepeating;
-        private static bool isMuted;
 
         public static MediaState State
         {
@@ -20,26 +18,6 @@ namespace Microsoft.Xna.Framework.Media
         {
             get { return volume; }
             set { volume = value; }
-        }
-
-        public static bool IsRepeating
-        {
-            get { return isRepeating; }
-            set { isRepeating = value; }
-        }
-
-        public static bool IsMuted
-        {
-            get { return isMuted; }
-            set { isMuted = value; }
-        }
-
-        /// <summary>
-        /// True: no other music player takes over the sound.
-        /// </summary>
-        public static bool GameHasControl
-        {
-            get { return true; }
         }
 
         public static void Play(Song song)
