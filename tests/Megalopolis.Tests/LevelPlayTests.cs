@@ -12,37 +12,12 @@ namespace Megalopolis.Tests
     /// </summary>
     public class LevelPlayTests
     {
-        /// <summary>From the main menu: Play, then the game mode entry, until the level list shows.</summary>
-        private static void OpenLevelList(TestGame game, bool isFreeMode)
-        {
-            game.ToMainMenu();
-            game.Press("A");
-            Assert.True(game.TickUntilText("Play Tutorial", 600), game.Text);
-            if (isFreeMode)
-            {
-                game.Press("DPadDown");
-            }
-            game.Press("A");
-            Assert.True(game.TickUntilText(isFreeMode ? "Select a level (in Free Mode)" : "Select a level (in Story Mode)", 600), game.Text);
-        }
-
-        /// <summary>Chooses the level's entry and waits until it plays.</summary>
-        private static void PlayLevel(TestGame game, int levelID)
-        {
-            for (int i = 1; i < levelID; i++)
-            {
-                game.Press("DPadDown");
-            }
-            game.Press("A");
-            Assert.True(game.TickUntil(delegate { return GlobalSettings.currentLevel != null && GlobalSettings.currentLevel.levelID == levelID && game.Text.Contains("09:5"); }, 3000), game.Text);
-        }
-
         [Fact]
         public void FreeModeListsTheLevelsWithOnlyTheTrialsOpenAndPlaysOne()
         {
             using (TestGame game = new TestGame())
             {
-                OpenLevelList(game, true);
+                game.ToLevelList(true);
 
                 for (int levelID = 1; levelID < Settings.numberOfLevels; levelID++)
                 {
@@ -50,7 +25,7 @@ namespace Megalopolis.Tests
                     Assert.Contains(GlobalSettings.levelAvailableInTrialMode[levelID] ? entry + "\n" : entry + " (locked)", game.Text + "\n");
                 }
 
-                PlayLevel(game, 2);
+                game.PlayLevel(2);
                 Assert.True(GlobalSettings.isFreeMode);
                 Assert.Equal(2, GlobalSettings.CurrentLevelID);
             }
@@ -62,11 +37,11 @@ namespace Megalopolis.Tests
             using (TestGame game = new TestGame())
             {
                 Guide.SimulateTrialMode = false;
-                OpenLevelList(game, false);
+                game.ToLevelList(false);
                 Assert.DoesNotContain(Settings.allLevelSettings[1].levelName + " (locked)", game.Text);
                 Assert.Contains(Settings.allLevelSettings[2].levelName + " (locked)", game.Text);
 
-                PlayLevel(game, 1);
+                game.PlayLevel(1);
                 Assert.False(GlobalSettings.isFreeMode);
 
                 game.Press("Start");
@@ -88,8 +63,8 @@ namespace Megalopolis.Tests
             using (TestGame game = new TestGame())
             {
                 Guide.SimulateTrialMode = false;
-                OpenLevelList(game, false);
-                PlayLevel(game, 1);
+                game.ToLevelList(false);
+                game.PlayLevel(1);
 
                 // The level's clock is set to its last two seconds, with money enough to beat the
                 // lowest score of the table.

@@ -19,16 +19,9 @@ namespace Megalopolis.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToMainMenu();
-                game.Press("A");
-                Assert.True(game.TickUntilText("Play Tutorial", 600), game.Text);
-                game.Press("DPadDown");
-                game.Press("A");
-                Assert.True(game.TickUntilText("Select a level (in Free Mode)", 600), game.Text);
+                game.ToLevelList(true);
                 // The second level is open in the trial.
-                game.Press("DPadDown");
-                game.Press("A");
-                Assert.True(game.TickUntil(delegate { return GlobalSettings.currentLevel != null && game.Text.Contains("09:5"); }, 3000), game.Text);
+                game.PlayLevel(2);
                 Assert.NotNull(GlobalSettings.Shadow.depthTexture);
 
                 ParticleFire fire = null;

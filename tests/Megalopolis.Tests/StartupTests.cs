@@ -126,9 +126,8 @@ namespace Megalopolis.Tests
             using (TestGame game = new TestGame())
             {
                 game.ToMainMenu();
-                InputQueue.Enqueue("SignOut");
+                game.SignOutToTitle();
 
-                Assert.True(game.TickUntil(delegate { return game.Text.Contains("to start") && !game.Text.Contains("Quit Game"); }, 3000), game.Text);
                 Assert.Null(Gamer.SignedInGamers[PlayerIndex.One]);
             }
         }
@@ -151,8 +150,7 @@ namespace Megalopolis.Tests
                 Rewrite(settingsFile, "//playerMusicVolume", 0, "1");
                 Rewrite(highscoreFile, "//PlayerName/string", 10, "Reader");
 
-                InputQueue.Enqueue("SignOut");
-                Assert.True(game.TickUntil(delegate { return game.Text.Contains("to start") && !game.Text.Contains("Quit Game"); }, 3000), game.Text);
+                game.SignOutToTitle();
                 game.Press("A");
                 Assert.True(game.TickUntilText("Quit Game", 3000), game.Text);
 

@@ -100,6 +100,38 @@ namespace Megalopolis.Tests
             Assert.True(TickUntilText("Quit Game", 3000), Text);
         }
 
+        /// <summary>From the main menu: Play, then the game mode entry, until the level list shows.</summary>
+        public void ToLevelList(bool isFreeMode)
+        {
+            ToMainMenu();
+            Press("A");
+            Assert.True(TickUntilText("Play Tutorial", 600), Text);
+            if (isFreeMode)
+            {
+                Press("DPadDown");
+            }
+            Press("A");
+            Assert.True(TickUntilText(isFreeMode ? "Select a level (in Free Mode)" : "Select a level (in Story Mode)", 600), Text);
+        }
+
+        /// <summary>On the level list: chooses the level's entry and waits until it plays.</summary>
+        public void PlayLevel(int levelID)
+        {
+            for (int i = 1; i < levelID; i++)
+            {
+                Press("DPadDown");
+            }
+            Press("A");
+            Assert.True(TickUntil(delegate { return GlobalSettings.currentLevel != null && GlobalSettings.currentLevel.levelID == levelID && Text.Contains("09:5"); }, 3000), Text);
+        }
+
+        /// <summary>Signs the profile out and waits for the title prompt.</summary>
+        public void SignOutToTitle()
+        {
+            InputQueue.Enqueue("SignOut");
+            Assert.True(TickUntil(delegate { return Text.Contains("to start") && !Text.Contains("Quit Game"); }, 3000), Text);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
