@@ -89,7 +89,7 @@ namespace Megalopolis
 
     /// <summary>
     /// Tutorial step: each left-trigger press steps tutorialText to the next enum value until
-    /// Text49. The press after that moves on to natural disasters.
+    /// Text50. The press after that moves on to natural disasters.
     /// </summary>
     class State_ShowInformation : TutorialState
     {
@@ -115,9 +115,9 @@ namespace Megalopolis
                 GlobalSettings.tutorialText = GlobalSettings.tutorialText + 1;
                 GlobalSettings.robotWholeElapsedTime = TimeSpan.Zero;
             }
-            // On the press at Text49 the increment above has already run. The text is then forced
-            // to Text50 so it does not run past it.
-            if (GlobalSettings.tutorialText == TutorialDisplay.TutorialText.Text49 && input.LeftTrigger(GlobalSettings.PlayerIndex))
+            // On the press at Text49 the increment above has already run and shows Text50, so
+            // exitState is armed for the next press.
+            if (GlobalSettings.tutorialText == TutorialDisplay.TutorialText.Text50 && input.LeftTrigger(GlobalSettings.PlayerIndex))
             {
                 exitState = true;
                 GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text50;

@@ -202,8 +202,8 @@ namespace Megalopolis.Tests
             Assert.True(level.currentFields[17, 15].currentPopulation > 0);
             Assert.Equal(Settings.BuildingEnumerator.StubbedLand, level.currentFields[16, 16].currentBuildingEnum);
 
-            // A water tower two tiles away waters (16, 16), and the slums move onto it.
-            Build(level, 16, 18, Settings.BuildingEnumerator.WaterTower);
+            // A water tower next to (16, 16) waters it, and the slums move onto it.
+            Build(level, 16, 17, Settings.BuildingEnumerator.WaterTower);
             Run(level, 20000);
             Assert.Equal(Settings.BuildingEnumerator.Slums, level.currentFields[16, 16].currentBuildingEnum);
             Assert.Equal(Settings.BuildingEnumerator.StubbedLand, level.currentFields[15, 16].currentBuildingEnum);

@@ -108,11 +108,14 @@ namespace Megalopolis.Tests
                 Assert.Equal(TutorialDisplay.TutorialText.Text17, GlobalSettings.tutorialText);
                 Assert.False(GlobalSettings.ShowArrow);
                 WaitFor(game, TutorialDisplay.TutorialText.Text18, 600);
+                Field house = GlobalSettings.currentLevel.currentFields[18, 18];
+                Assert.False(house.hasWater);
 
                 // State_UpgradeABuilding, State_ShowSlums.
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text20);
                 Order(game, WaterTower);
                 WaitFor(game, TutorialDisplay.TutorialText.Text22, 600);
+                Assert.True(game.TickUntil(delegate { return house.hasWater && house.currentPopulation > 0; }, 1200));
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text26);
 
                 // State_BuildPowerPlant: clear the tree, build the wind plant and upgrade it.
@@ -123,10 +126,13 @@ namespace Megalopolis.Tests
                 Assert.True(game.TickUntil(delegate { return GlobalSettings.currentLevel.currentFields[19, 16].currentBuildingEnum == Settings.BuildingEnumerator.StubbedLand; }, 600));
                 Order(game, WindPlant);
                 WaitFor(game, TutorialDisplay.TutorialText.Text33, 900);
+                Assert.True(game.TickUntil(delegate { return house.hasPower; }, 5));
                 Order(game, WindPlant);
                 WaitFor(game, TutorialDisplay.TutorialText.Text35, 900);
 
-                // State_ShowInformation hands over to State_NaturalDisasters, which starts the storm.
+                // State_ShowInformation shows each text up to Text50, then hands over to
+                // State_NaturalDisasters, which starts the storm.
+                TriggerUntil(game, TutorialDisplay.TutorialText.Text49);
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text51);
                 game.Game.Tick();
                 Assert.True(GlobalSettings.currentLevel.storm);
