@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Megalopolis.Main;
 using Megalopolis.Primitives;
@@ -39,40 +41,44 @@ namespace Megalopolis.Tests
             Assert.Equal(modelA.Translate.X, 3 - modelB.Translate.X, 4);
         }
 
-        [Fact]
-        public void ClothPinnedAtItsTopCornersHangsBelowThem()
+        /// <summary>A private field of the screen.</summary>
+        private static T Field<T>(InformationScreen screen, string name)
         {
-            using (TestGame test = new TestGame())
+            return (T)typeof(InformationScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
+        }
+
+        [Fact]
+        public void HowToPlayHangsItsPanelFromTheTopCornersAndAPagesThroughTheSixPanels()
+        {
+            using (TestGame game = new TestGame())
             {
-                // the panel of InformationScreen: 16 by 9 units, 12 by 7 segments
-                TexturedPlane plane = new TexturedPlane(test.Game.GraphicsDevice, 16, 9, 12, 7,
-                    @"Texture\HowToPlay\HowToPlay_0", null);
-                plane.Initialize();
-                ClothSim cloth = new ClothSim(plane, 1, 10, 0.2f, 10, 0.2f, 10, 0.2f);
-                cloth.ConstraintIterations = 2;
-                cloth.AddGlobalForceGenerator(new Gravity(new Vector3(0, -9.81f, 0)));
-                cloth.Integrator = new VerletNoVelocityIntegrator(0.02f);
+                // Help & Options > How to Play.
+                game.ToHelpAndOptions();
+                game.Press("A");
+                InformationScreen screen = Array.Find(game.Manager.GetScreens(), delegate(GameScreen s) { return s is InformationScreen; }) as InformationScreen;
+                Assert.NotNull(screen);
+                game.Tick(300);
 
-                PointConstraint left = new PointConstraint(cloth.SimVertices[0].CurrPosition, cloth.SimVertices[0]);
-                PointConstraint right = new PointConstraint(cloth.SimVertices[12].CurrPosition, cloth.SimVertices[12]);
-                cloth.Constraints.Add(left);
-                cloth.Constraints.Add(right);
-                left.PointX += -0.1f;
-                right.PointX += 0.1f;
-
-                for (int i = 0; i < 300; i++)
-                {
-                    cloth.Update(new GameTime());
-                }
-
-                Assert.Equal(new Vector3(left.PointX, left.PointY, left.PointZ), plane.Vertices[0].Position);
-                Assert.Equal(new Vector3(right.PointX, right.PointY, right.PointZ), plane.Vertices[12].Position);
-
-                // The middle of the bottom edge started at y = -9: gravity stretched the cloth
-                // below that, and the springs hold it there.
+                // The first panel follows its two swaying pins, and gravity has stretched it below
+                // its 9 units of height.
+                TexturedPlane plane = Field<TexturedPlane[]>(screen, "clothPlane")[0];
+                PointConstraint left = Field<PointConstraint[]>(screen, "topLeftCorner")[0];
+                PointConstraint right = Field<PointConstraint[]>(screen, "topRightCorner")[0];
+                Assert.InRange((new Vector3(left.PointX, left.PointY, left.PointZ) - plane.Vertices[0].Position).Length(), 0, 0.01f);
+                Assert.InRange((new Vector3(right.PointX, right.PointY, right.PointZ) - plane.Vertices[12].Position).Length(), 0, 0.01f);
                 Vector3 bottom = plane.Vertices[6 + 7 * 13].Position;
-                Assert.InRange(bottom.Y, -10.0f, -9.05f);
-                Assert.Equal(0, bottom.X, 3);
+                Assert.True(bottom.Y < Math.Min(left.PointY, right.PointY) - 9.05f, bottom.ToString());
+
+                game.Press("A");
+                Assert.Equal(1, Field<int>(screen, "clothPlaneCurrent"));
+
+                // The sixth A closes the screen, back to Help & Options.
+                for (int i = 0; i < 5; i++)
+                {
+                    game.Press("A");
+                }
+                Assert.True(game.TickUntil(delegate { return Array.IndexOf(game.Manager.GetScreens(), screen) < 0; }, 300));
+                Assert.Contains("How to Play", game.Text);
             }
         }
     }

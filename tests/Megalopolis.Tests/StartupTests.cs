@@ -29,6 +29,10 @@ namespace Megalopolis.Tests
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
                 foreach (string entry in new string[] { "Play", "Highscores", "Help & Options", "Purchase Full Game", "Quit Game" })
                     Assert.Contains(entry, game.Text);
+
+                // The signed-in player's name and best score, a new profile's 0.
+                Assert.Contains(Gamer.SignedInGamers[PlayerIndex.One].Gamertag, TextOutput.LastFrame);
+                Assert.Contains("0", TextOutput.LastFrame);
             }
         }
 
@@ -37,11 +41,7 @@ namespace Megalopolis.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToMainMenu();
-                game.Press("DPadDown");
-                game.Press("DPadDown");
-                game.Press("A");
-                Assert.True(game.TickUntilText("Credits", 300), game.Text);
+                game.ToHelpAndOptions();
 
                 // Credits, the fourth entry, opens its screen; B closes it and B again leaves the sub menu.
                 game.Press("DPadDown");
@@ -100,11 +100,7 @@ namespace Megalopolis.Tests
         {
             using (TestGame game = new TestGame())
             {
-                game.ToMainMenu();
-                game.Press("DPadDown");
-                game.Press("DPadDown");
-                game.Press("A");
-                Assert.True(game.TickUntilText("Credits", 300), game.Text);
+                game.ToHelpAndOptions();
                 game.Press("DPadDown");
                 game.Press("DPadDown");
                 game.Press("A");
@@ -179,7 +175,7 @@ namespace Megalopolis.Tests
                 GlobalSettings.isFreeMode = false;
                 GlobalSettings.playerSettings.playerStoryModeLevelUnlocked[2] = false;
 
-                Manager(game).AddScreen(new HighscoreScreen(level), PlayerIndex.One);
+                game.Manager.AddScreen(new HighscoreScreen(level), PlayerIndex.One);
 
                 Assert.True(game.TickUntilText("\n= 10\n", 600), game.Text);
                 Assert.True(game.TickUntilText("unlocked!", 600), game.Text);
@@ -262,19 +258,6 @@ namespace Megalopolis.Tests
             document.Load(file);
             document.SelectNodes(path)[index].InnerText = text;
             document.Save(file);
-        }
-
-        /// <summary>
-        /// The game's screen manager.
-        /// </summary>
-        static ScreenManager Manager(TestGame game)
-        {
-            foreach (IGameComponent component in game.Game.Components)
-            {
-                if (component is ScreenManager)
-                    return (ScreenManager)component;
-            }
-            return null;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -41,6 +42,20 @@ namespace Megalopolis.Tests
             GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text01;
             frameBefore = TextOutput.LastFrame;
             Game = new global::Megalopolis.Megalopolis();
+        }
+
+        /// <summary>The game's screen manager.</summary>
+        public ScreenManager Manager
+        {
+            get
+            {
+                foreach (IGameComponent component in Game.Components)
+                {
+                    if (component is ScreenManager)
+                        return (ScreenManager)component;
+                }
+                return null;
+            }
         }
 
         /// <summary>The strings drawn in the last frame, one a line.</summary>
@@ -98,6 +113,16 @@ namespace Megalopolis.Tests
             Assert.True(TickUntilText("Press", 3000), Text);
             Press("A");
             Assert.True(TickUntilText("Quit Game", 3000), Text);
+        }
+
+        /// <summary>From the main menu: Help &amp; Options, until its entries show.</summary>
+        public void ToHelpAndOptions()
+        {
+            ToMainMenu();
+            Press("DPadDown");
+            Press("DPadDown");
+            Press("A");
+            Assert.True(TickUntilText("How to Play", 300), Text);
         }
 
         /// <summary>From the main menu: Play, then the game mode entry, until the level list shows.</summary>

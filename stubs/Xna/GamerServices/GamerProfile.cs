@@ -4,17 +4,19 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Microsoft.Xna.Framework.GamerServices
 {
     /// <summary>
-    /// Profile data. The local profile has no gamer picture, so GamerPicture is null.
+    /// Profile data. Every profile shows the same blank 64 x 64 gamer picture, made once.
     /// </summary>
     public sealed class GamerProfile
     {
+        private static readonly Texture2D gamerPicture = new Texture2D(null, 64, 64, 1, TextureUsage.None, SurfaceFormat.Color);
+
         internal GamerProfile()
         {
         }
 
         public Texture2D GamerPicture
         {
-            get { return null; }
+            get { return gamerPicture; }
         }
     }
 }
