@@ -42,7 +42,7 @@ namespace Megalopolis.Tests
         }
 
         /// <summary>A private field of the screen.</summary>
-        private static T Field<T>(InformationScreen screen, string name)
+        private static T PrivateField<T>(InformationScreen screen, string name)
         {
             return (T)typeof(InformationScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
         }
@@ -61,16 +61,16 @@ namespace Megalopolis.Tests
 
                 // The first panel follows its two swaying pins, and gravity has stretched it below
                 // its 9 units of height.
-                TexturedPlane plane = Field<TexturedPlane[]>(screen, "clothPlane")[0];
-                PointConstraint left = Field<PointConstraint[]>(screen, "topLeftCorner")[0];
-                PointConstraint right = Field<PointConstraint[]>(screen, "topRightCorner")[0];
+                TexturedPlane plane = PrivateField<TexturedPlane[]>(screen, "clothPlane")[0];
+                PointConstraint left = PrivateField<PointConstraint[]>(screen, "topLeftCorner")[0];
+                PointConstraint right = PrivateField<PointConstraint[]>(screen, "topRightCorner")[0];
                 Assert.InRange((new Vector3(left.PointX, left.PointY, left.PointZ) - plane.Vertices[0].Position).Length(), 0, 0.01f);
                 Assert.InRange((new Vector3(right.PointX, right.PointY, right.PointZ) - plane.Vertices[12].Position).Length(), 0, 0.01f);
                 Vector3 bottom = plane.Vertices[6 + 7 * 13].Position;
                 Assert.True(bottom.Y < Math.Min(left.PointY, right.PointY) - 9.05f, bottom.ToString());
 
                 game.Press("A");
-                Assert.Equal(1, Field<int>(screen, "clothPlaneCurrent"));
+                Assert.Equal(1, PrivateField<int>(screen, "clothPlaneCurrent"));
 
                 // The sixth A closes the screen, back to Help & Options.
                 for (int i = 0; i < 5; i++)
