@@ -1,6 +1,4 @@
 // Stand-in for the XNA Framework 3.1: an index buffer that keeps its data.
-using System;
-using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -32,9 +30,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// </summary>
         public void SetData<T>(T[] data) where T : struct
         {
-            Span<byte> source = MemoryMarshal.AsBytes(new Span<T>(data));
-            int count = Math.Min(source.Length, this.data.Length);
-            source.Slice(0, count).CopyTo(new Span<byte>(this.data, 0, count));
+            CopyIn(data, this.data);
         }
 
         /// <summary>
@@ -42,9 +38,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// </summary>
         public void GetData<T>(T[] data) where T : struct
         {
-            Span<byte> target = MemoryMarshal.AsBytes(new Span<T>(data));
-            int count = Math.Min(target.Length, this.data.Length);
-            new Span<byte>(this.data, 0, count).CopyTo(target);
+            CopyOut(this.data, data);
         }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for the XNA Framework 3.1: a two-dimensional texture that keeps its pixel data.
-using System;
-using System.Runtime.InteropServices;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -66,9 +64,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// </summary>
         public void SetData<T>(T[] data) where T : struct
         {
-            Span<byte> source = MemoryMarshal.AsBytes(new Span<T>(data));
-            int count = Math.Min(source.Length, pixels.Length);
-            source.Slice(0, count).CopyTo(new Span<byte>(pixels, 0, count));
+            CopyIn(data, pixels);
         }
 
         /// <summary>
@@ -76,9 +72,7 @@ namespace Microsoft.Xna.Framework.Graphics
         /// </summary>
         public void GetData<T>(T[] data) where T : struct
         {
-            Span<byte> target = MemoryMarshal.AsBytes(new Span<T>(data));
-            int count = Math.Min(target.Length, pixels.Length);
-            new Span<byte>(pixels, 0, count).CopyTo(target);
+            CopyOut(pixels, data);
         }
     }
 }
