@@ -120,7 +120,6 @@ namespace Megalopolis
             if (GlobalSettings.tutorialText == TutorialDisplay.TutorialText.Text50 && input.LeftTrigger(GlobalSettings.PlayerIndex))
             {
                 exitState = true;
-                GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text50;
             }
         }
 
