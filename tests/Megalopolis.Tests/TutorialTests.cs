@@ -70,7 +70,7 @@ namespace Megalopolis.Tests
         }
 
         [Fact]
-        public void TutorialRunsThroughItsStatesToTheNaturalDisasters()
+        public void TutorialRunsThroughItsStatesUntilTheFloodEndsIt()
         {
             using (TestGame game = new TestGame())
             {
@@ -135,7 +135,18 @@ namespace Megalopolis.Tests
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text49);
                 TriggerUntil(game, TutorialDisplay.TutorialText.Text51);
                 game.Game.Tick();
-                Assert.True(GlobalSettings.currentLevel.storm);
+                Level level = GlobalSettings.currentLevel;
+                Assert.True(level.storm);
+
+                // The forest fire follows after 10 s. The press at Text55 brings the flood, which
+                // takes every inhabited tile, so the tutorial ends and the main menu comes back.
+                WaitFor(game, TutorialDisplay.TutorialText.Text52, 900);
+                TriggerUntil(game, TutorialDisplay.TutorialText.Text55);
+                game.Press("LeftTrigger");
+                Assert.Equal(TutorialDisplay.TutorialText.Text56, GlobalSettings.tutorialText);
+                Assert.True(game.TickUntil(delegate { return level.IsGameOver; }, 900), level.totalPopulationString);
+                Assert.Equal(0, level.totalPopulation);
+                Assert.True(game.TickUntilText("Quit Game", 3000), game.Text);
             }
         }
 
