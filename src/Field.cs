@@ -242,9 +242,12 @@ namespace Megalopolis
             if (isStorm == true)
             {
                 // Storms animate at 2000 ms per cycle. The habitable branch below can set
-                // animationTimeSpan again on the same frame.
+                // animationTimeSpan again on the same frame, and advances the timer itself there.
                 animationTimeSpan = 2000;
-                animationTimer += elapsed;
+                if (isHabitable == false)
+                {
+                    animationTimer += elapsed;
+                }
 
                 if (animationTimer > animationTimeSpan)
                 {
@@ -574,6 +577,7 @@ namespace Megalopolis
                         // the next pass carries on from there. At most three attempts are made per
                         // pass.
                         populationPassCounter = 0;
+                        populationWasPassed = false;
                         populationPassTimer += elapsed;
                         if (populationPassTimer > 3000)
                         {

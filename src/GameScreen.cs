@@ -176,10 +176,11 @@ namespace Megalopolis
                     }
                     else
                     {
-                        // Instead of removal, the screen only reports ScreenRemoved. The flag is
-                        // reset to true so the next exit removes it normally.
+                        // Instead of removal, the screen only reports ScreenRemoved and stops
+                        // exiting. The flag is reset to true so the next exit removes it normally.
                         isScreenRemoved = true;
                         removeScreen = true;
+                        isExiting = false;
                     }
                 }
             }
@@ -271,8 +272,9 @@ namespace Megalopolis
         /// </summary>
         public void ExitScreen()
         {
-            // With no off transition the screen is removed at once, not faded.
-            if (TransitionOffTime == TimeSpan.Zero)
+            // With no off transition the screen is removed at once, not faded, unless
+            // ExitScreen(false) asked to keep it.
+            if (TransitionOffTime == TimeSpan.Zero && removeScreen)
             {
                 // If the screen has a zero transition time, remove it immediately.
                 ScreenManager.RemoveScreen(this);

@@ -146,6 +146,7 @@ namespace Megalopolis
                 for (int i = GlobalSettings.HighScoresEntries * GlobalSettings.PlayerLevel - 1; i > index; i--)
                 {
                     highScoreData.PlayerName[i] = highScoreData.PlayerName[i - 1];
+                    highScoreData.GamerTag[i] = highScoreData.GamerTag[i - 1];
                     highScoreData.Score[i] = highScoreData.Score[i - 1];
                     highScoreData.Level[i] = highScoreData.Level[i-1];
                 }

@@ -735,7 +735,7 @@ namespace Megalopolis
 
             // get a random avatar, if a player has not selected one
             // if they have then a random avatar will not be loaded
-            if (!avatarDescription.IsValid)
+            if (avatarDescription == null || !avatarDescription.IsValid)
             {
                 avatarDescription = AvatarDescription.CreateRandom();
             }

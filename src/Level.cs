@@ -1481,9 +1481,9 @@ namespace Megalopolis
                     row = GlobalSettings.random.Next(2, 31);
                     attempts++;
                 } while (attempts <= maxAttempts &&
-                         (int)currentFields[row, column].currentFieldTypeEnum < 40 &&
-                         (currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.Forest |
-                          currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.StubbedLand));
+                         ((int)currentFields[row, column].currentFieldTypeEnum < 40 ||
+                         (currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.Forest &&
+                          currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.StubbedLand)));
             }
 
             Vector2 field = Vector2.Zero;

@@ -147,6 +147,12 @@ namespace Megalopolis
         /// </summary>
         protected virtual void OnCancel()
         {
+            // Leaving the settings menu asks for its values to be saved. This is tested before the
+            // title is rewritten to the parent's.
+            if (menuTitle == GlobalSettings.titleSettingsMenu)
+            {
+                GlobalSettings.SaveSettingsRequested = true;
+            }
             if (menuTitle == GlobalSettings.titleSelectGameMode)
             {
                 menuTitle = GlobalSettings.titleMainMenu;
@@ -171,11 +177,6 @@ namespace Megalopolis
 
             GlobalSettings.SoundSystem.Play2DCue("game_start");
 
-            if (menuTitle == GlobalSettings.titleSettingsMenu)
-            {
-                GlobalSettings.SaveSettingsRequested = true;
-            }
-            
             ExitScreen();
         }
 
@@ -184,6 +185,12 @@ namespace Megalopolis
         /// </summary>
         protected virtual void OnCancel(PlayerIndex playerIndex)
         {
+            // Leaving the settings menu asks for its values to be saved. This is tested before the
+            // title is rewritten to the parent's.
+            if (menuTitle == GlobalSettings.titleSettingsMenu)
+            {
+                GlobalSettings.SaveSettingsRequested = true;
+            }
             // Rewrites the title to the parent menu's title before exiting, so the shared
             // GameScreen.MenuTitle names the screen being returned to. Both level select titles
             // differ only by their mode suffix, and both lead back to game mode selection. Any
@@ -211,11 +218,6 @@ namespace Megalopolis
             GameScreen.MenuTitle = menuTitle;
 
             GlobalSettings.SoundSystem.Play2DCue("game_start");
-
-            if (menuTitle == GlobalSettings.titleSettingsMenu)
-            {
-                GlobalSettings.SaveSettingsRequested = true;
-            }
             ExitScreen();            
         }
 

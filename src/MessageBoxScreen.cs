@@ -15,6 +15,7 @@ namespace Megalopolis
         #region Fields
 
         string message;
+        bool includeUsageText;
         Texture2D gradientTexture;
 
         #endregion
@@ -42,6 +43,7 @@ namespace Megalopolis
         /// </summary>
         public MessageBoxScreen(string message, bool includeUsageText)
         {
+            this.includeUsageText = includeUsageText;
             if (includeUsageText)
             {
                 // The spaces place the two words beside the glyphs that Draw puts at fixed offsets
@@ -157,10 +159,13 @@ namespace Megalopolis
             
             spriteBatch.Draw(gradientTexture, backgroundRectangle, color);
             spriteBatch.DrawString(GlobalSettings.fontMedium, message, textPosition, color);
-            // These two glyphs draw at 0.4 scale, 30 px below the text origin. They are drawn even
-            // when the usage text is left out.
-            spriteBatch.DrawString(GlobalSettings.fontController, "'", new Vector2(textPosition.X + 56, textPosition.Y + 30), color, 0, Vector2.Zero, 0.4f, SpriteEffects.None, 0);
-            spriteBatch.DrawString(GlobalSettings.fontController, ")", new Vector2(textPosition.X + 56 + 220, textPosition.Y + 30), color, 0, Vector2.Zero, 0.4f, SpriteEffects.None, 0);
+            // These two glyphs draw at 0.4 scale, 30 px below the text origin, only beside the
+            // usage text.
+            if (includeUsageText)
+            {
+                spriteBatch.DrawString(GlobalSettings.fontController, "'", new Vector2(textPosition.X + 56, textPosition.Y + 30), color, 0, Vector2.Zero, 0.4f, SpriteEffects.None, 0);
+                spriteBatch.DrawString(GlobalSettings.fontController, ")", new Vector2(textPosition.X + 56 + 220, textPosition.Y + 30), color, 0, Vector2.Zero, 0.4f, SpriteEffects.None, 0);
+            }
 
             spriteBatch.End();
         }

@@ -50,6 +50,7 @@ namespace Megalopolis
 
         #region Bildbearbeitung
         int previousCursorBuildCosts = -1;
+        bool previousCursorBuildingAvailable;
         Vector2 dotPosition = new Vector2();
         Vector2[] pointList;
 
@@ -486,11 +487,12 @@ namespace Megalopolis
                 }
 
                 
-                // The cost string is rebuilt only when the cost value changes. A change in
-                // availability alone, with the same cost, leaves the previous string.
-                if (previousCursorBuildCosts != cursorBuildCosts)
+                // The cost string is rebuilt only when the cost value or the availability
+                // changes.
+                if (previousCursorBuildCosts != cursorBuildCosts || previousCursorBuildingAvailable != GlobalSettings.isCursorBuildingAvailable)
                 {
                     previousCursorBuildCosts = cursorBuildCosts;
+                    previousCursorBuildingAvailable = GlobalSettings.isCursorBuildingAvailable;
 
                     if (cursorBuildCosts != 0)
                     {
@@ -514,6 +516,9 @@ namespace Megalopolis
             {
 
                 GlobalSettings.CursorHasNotEnoughMoney = false;
+                // The bulldozer writes its own string, so the next building's cost string is
+                // built anew.
+                previousCursorBuildCosts = -1;
 
                 // In level 0 the bulldozer cursor is marked available only when entry 12 is
                 // visible on this field; in other levels it always is.

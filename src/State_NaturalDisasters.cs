@@ -56,7 +56,9 @@ namespace Megalopolis
                 GlobalSettings.robotWholeElapsedTime = TimeSpan.Zero;
             }
 
-            if (!fire)
+            // Presses count only once the fire has started, so the texts before it can't be
+            // skipped.
+            if (!startFireTimer)
             {
                 // Each press advances the text by one step until Text55 is reached, which arms the
                 // flood. On that frame the flood branch below is not taken.

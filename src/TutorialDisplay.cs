@@ -283,12 +283,12 @@ namespace Megalopolis
             // Robot
             int animationRobotPositionX = positionX - 282 + 64, animationRobotPositionY = positionY - 72 - 48;
 
-            // The robot texture is treated as a strip of eight equal frames. Only the first frame
-            // (source X 0) is drawn here.
+            // The robot texture is treated as a strip of eight equal frames. The 500 ms cycle of
+            // robotElapsedTime picks the frame, so each shows for 62.5 ms.
             spriteBatch.Draw(
                 textureRobot,
                 new Rectangle(animationRobotPositionX, animationRobotPositionY, textureRobot.Width / 8, textureRobot.Height),
-                new Rectangle(0, 0, textureRobot.Width / 8, textureRobot.Height), color);
+                new Rectangle((int)(robotElapsedTime.TotalMilliseconds * 8 / 500) % 8 * (textureRobot.Width / 8), 0, textureRobot.Width / 8, textureRobot.Height), color);
 
             // Press TSR to Continue
             if (showRightShoulderButtonInfo)
@@ -849,7 +849,7 @@ namespace Megalopolis
                 // line break, a colour or scale token must sit alone between separators, and text
                 // around a token includes its spaces literally. Every text opens with CH@FB@
                 // because Draw starts each frame at dark grey and scale 1.0.
-                case TutorialText.Text01: {theTutorialText = "CH@FB@Welcome, I am your guide CO2-PO. @@Please follow my instructions: Use the@@CE@left@CE@ trigger @CW@BTL@CH@ to advance in the tutorial."; showRightShoulderButtonInfo = true; } break;
+                case TutorialText.Text01: {theTutorialText = "CH@FB@Welcome, I am your guide CO2-PO. @@Please follow my instructions: Use the@@CE@left@CH@ trigger @CW@BTL@CH@ to advance in the tutorial."; showRightShoulderButtonInfo = true; } break;
                 case TutorialText.Text02: {theTutorialText = "CH@FB@The goal of the game is to reach a@@maximum population while keeping your@@environment intact."; showRightShoulderButtonInfo = true; } break;
                 case TutorialText.Text03: {theTutorialText = "CH@FB@You reach this goal by building houses,@@water towers, powerplants & factories.@@You loose if all humans are dead."; showRightShoulderButtonInfo = true; } break;
 

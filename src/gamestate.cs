@@ -802,6 +802,9 @@ namespace Megalopolis
                     backgroundThreadExit.Set();
                     backgroundThread.Join();
                 }
+                // This screen is removed and its animation thread has ended, so nothing draws its
+                // textures any more.
+                contentManager.Unload();
                 // Keeps the long load time from appearing as one huge elapsed frame in the next
                 // update.
                 ScreenManager.Game.ResetElapsedTime();

@@ -58,6 +58,27 @@ namespace Megalopolis.Tests
         }
 
         [Fact]
+        public void TheRadialMenuShowsTheHousesCostAgainAfterTheBulldozer()
+        {
+            using (TestGame game = new TestGame())
+            {
+                Guide.SimulateTrialMode = false;
+                game.ToLevelList(false);
+                game.PlayLevel(1);
+                string cost = "-" + GlobalSettings.currentLevel.settings.buildingSettings[(int)Settings.BuildingEnumerator.House, 9];
+
+                // The right stick held on an icon and let go selects it: the house, the bulldozer,
+                // the house again.
+                foreach (string stick in new string[] { "-0.87,0.5", "0,-1", "-0.87,0.5" })
+                {
+                    InputQueue.Enqueue("RightThumbstick=" + stick + " 20");
+                    game.Tick(22);
+                }
+                Assert.Equal(cost, GlobalSettings.CursorBuildCostsString);
+            }
+        }
+
+        [Fact]
         public void LevelOutOfTimeTakesANameForTheHighscoreAndUnlocksTheNextLevel()
         {
             using (TestGame game = new TestGame())
@@ -69,6 +90,9 @@ namespace Megalopolis.Tests
                 // The level's clock is set to its last two seconds, with money enough to beat the
                 // lowest score of the table.
                 GlobalSettings.currentLevel.currentMoney = 1000000;
+                // The rows of level 1 each with its own gamer tag, which moves down with its row.
+                for (int i = 10; i < 20; i++)
+                    GlobalSettings.HighScoresData.GamerTag[i] = "Tag" + i;
                 GlobalSettings.currentLevel.elapsedGameTime = TimeSpan.FromSeconds(Settings.allLevelSettings[1].timeLimit - 2);
                 Assert.True(game.TickUntilText("Your Score:", 3000), game.Text);
                 Assert.True(GlobalSettings.currentLevel.gameOverByTimelimit);
@@ -81,6 +105,10 @@ namespace Megalopolis.Tests
                 Assert.True(game.TickUntilText("Tester", 300), game.Text);
                 Assert.Equal(GlobalSettings.PlayerScore, GlobalSettings.playerSettings.playerScoresStoryMode[1]);
                 Assert.True(GlobalSettings.playerSettings.playerStoryModeLevelUnlocked[2]);
+                int row = Array.IndexOf(GlobalSettings.HighScoresData.PlayerName, "Tester");
+                Assert.InRange(row, 10, 18);
+                Assert.Equal(GlobalSettings.PlayerName, GlobalSettings.HighScoresData.GamerTag[row]);
+                Assert.Equal("Tag" + row, GlobalSettings.HighScoresData.GamerTag[row + 1]);
 
                 // Back to the story mode's level list, with the next level open.
                 game.Press("A");

@@ -201,6 +201,8 @@ namespace Megalopolis.Tests
             Assert.Equal(Settings.BuildingEnumerator.Slums, level.currentFields[17, 15].currentBuildingEnum);
             Assert.True(level.currentFields[17, 15].currentPopulation > 0);
             Assert.Equal(Settings.BuildingEnumerator.StubbedLand, level.currentFields[16, 16].currentBuildingEnum);
+            // A full hut tries up to three neighbours a pass, so the river above is settled too.
+            Assert.True(level.currentFields[14, 15].currentPopulation > 0);
 
             // A water tower next to (16, 16) waters it, and the slums move onto it.
             Build(level, 16, 17, Settings.BuildingEnumerator.WaterTower);

@@ -183,6 +183,22 @@ namespace Megalopolis.Tests
         }
 
         [Fact]
+        public void ScoreScreenOfAPlayerWhoSignedOutShowsTheScore()
+        {
+            using (TestGame game = new TestGame())
+            {
+                game.ToMainMenu();
+                game.SignOutToTitle();
+
+                // Nobody is signed in, so the screen takes a random avatar.
+                Level level = new Level(1);
+                level.gameOverByTimelimit = true;
+                game.Manager.AddScreen(new HighscoreScreen(level), PlayerIndex.One);
+                Assert.True(game.TickUntilText("Your Score:", 600), game.Text);
+            }
+        }
+
+        [Fact]
         public void PauseOfTheInGameCuesRunsAgainAndAgainAndLeavesTheMenuCuesAlone()
         {
             SoundSystem sound = new SoundSystem();

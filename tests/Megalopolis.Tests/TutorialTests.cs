@@ -138,6 +138,11 @@ namespace Megalopolis.Tests
                 Level level = GlobalSettings.currentLevel;
                 Assert.True(level.storm);
 
+                // Presses during the storm don't skip the texts before the fire.
+                game.Press("LeftTrigger");
+                game.Press("LeftTrigger");
+                Assert.Equal(TutorialDisplay.TutorialText.Text51, GlobalSettings.tutorialText);
+
                 // The forest fire follows after 10 s. The press at Text55 brings the flood, which
                 // takes every inhabited tile, so the tutorial ends and the main menu comes back.
                 WaitFor(game, TutorialDisplay.TutorialText.Text52, 900);
