@@ -110,6 +110,8 @@ namespace Megalopolis
         protected override void UnloadContent()
         {
             this.contentManager.Unload();
+            this.spriteBatch.Dispose();
+            this.safeAreaTexture.Dispose();
         }
 
         public override void Update(GameTime gameTime)
@@ -160,7 +162,11 @@ namespace Megalopolis
 
         public override void Draw(GameTime gameTime)
         {
-            frameCounter++;
+            // Frames are counted only while the rate is shown, as Update sums the time only then.
+            if (this.showFPS)
+            {
+                frameCounter++;
+            }
             // SaveState restores the device state on End, so this overlay leaves other rendering
             // settings unchanged.
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);

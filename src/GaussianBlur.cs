@@ -45,8 +45,8 @@ namespace Megalopolis
 
             effect.Begin();
             // SpriteBlendMode.None overwrites the target. SaveState restores device state when the
-            // batch ends.
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            // batch ends. Immediate draws each sprite inside its pass, so the blur shader applies.
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.SaveState);
 
             for (int i = 0; i < effect.CurrentTechnique.Passes.Count; i++)
             {

@@ -138,16 +138,17 @@ namespace Megalopolis
             displacementTexture.GetData<float>(heightValues);
 
             // Modify all vertices with the correct height level, based on the data
-            // obtained from the height texture.
-            for (int x = 0; x < displacementTexture.Height; x++)
+            // obtained from the height texture. The last row and column of vertices lie one
+            // past the texels and take the height of the last texel.
+            for (int x = 0; x <= displacementTexture.Height; x++)
             {
-                for (int y = 0; y < displacementTexture.Width; y++)
+                for (int y = 0; y <= displacementTexture.Width; y++)
                 {
                     // The rows use a stride of Width+1, so this matches the vertex layout only
                     // when the texture is dimension by dimension. Height data is read transposed,
                     // at (y*Height + x).
                     vertices[x * (displacementTexture.Width + 1) + y].Position.Y =
-                                                heightValues[((y * displacementTexture.Height) + x)] *
+                                                heightValues[((Math.Min(y, displacementTexture.Width - 1) * displacementTexture.Height) + Math.Min(x, displacementTexture.Height - 1))] *
                                                 ModelSettings.maxHeightLevel;
                 }
             }

@@ -82,8 +82,9 @@ namespace Megalopolis
         /// <param name="e">additional arguments.</param>
         void preparingGraphicsDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
-            // Set the Multisamlpe Settings
-            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleQuality = 1;
+            // Set the Multisamlpe Settings. Quality 0 is the lowest level, which every device that
+            // supports the sample type has.
+            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleQuality = 0;
             // Four samples per pixel. Runs only when antialiasing was enabled in the constructor.
             e.GraphicsDeviceInformation.PresentationParameters.MultiSampleType = MultiSampleType.FourSamples;
         }

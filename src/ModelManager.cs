@@ -450,7 +450,8 @@ namespace Megalopolis
                 for (int i = 0; i < modelX.Length; i++)
                 {
                     // Instance arrays are created once, on the first call, with room for 1000
-                    // placements per model. LoadContent must already have filled modelX.
+                    // placements per model to begin with. LoadContent must already have filled
+                    // modelX.
                     modelX[i].InstanceTransforms = new Matrix[1000];
                 }
                 firstTime = true;
@@ -1263,7 +1264,7 @@ namespace Megalopolis
                     // StiltsHeight = 27.
                     if (level.currentFields[j, i].currentFieldTypeEnum == Settings.FieldTypes.river)
                     {
-                        if (level.currentFields[j, i].currentBuildingEnum != Settings.BuildingEnumerator.PowerPlantWater)
+                        if (level.currentFields[j, i].currentBuildingEnum != Settings.BuildingEnumerator.PowerPlantWater && level.currentFields[j, i].futureBuildingEnum != Settings.BuildingEnumerator.PowerPlantWater)
                         {
                             modelXTranslation.Y = StiltsHeight;
                         }
@@ -1474,11 +1475,13 @@ namespace Megalopolis
                                         if (modelX[modelXBasicNumberDefaultTree].modelXAdditional != null)
                                         {
                                             // Houses show their additional part only while the
-                                            // field has consumer goods. Every other building with
-                                            // an additional part always shows it.
+                                            // field has consumer goods; while a build timer runs
+                                            // the branches above have placed it already. Every
+                                            // other building with an additional part always shows
+                                            // it.
                                             if (modelX[modelXBasicNumberDefaultTree].BuildingType == "House")
                                             {
-                                                if (level.currentFields[j, i].hasConsumergoods)
+                                                if (level.currentFields[j, i].hasConsumergoods && (!level.currentFields[j, i].isUnderConstruction || level.currentFields[j, i].currentBuildTimer == 0))
                                                 {
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXAdditional, ref modelXOriginPlusTranslation, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale, 0, 0);
                                                 }
@@ -2134,9 +2137,13 @@ namespace Megalopolis
                 multiplicatonResultMatrix.M24 = populationGradeWithoutLight;
                 multiplicatonResultMatrix.M34 = treeColor;
 
-                // Each model holds at most 1000 instance slots, allocated on the first
-                // InitializeModels call. The 1001st visible instance of one model in a single
-                // frame would index past the end of the array and throw.
+                // Each model starts with 1000 instance slots, allocated on the first
+                // InitializeModels call. A model with more visible instances in one frame, such
+                // as a tree in a wide forest, gets twice the slots.
+                if (modelXAmountArray[index] > modelX.InstanceTransforms.Length)
+                {
+                    Array.Resize(ref modelX.InstanceTransforms, modelX.InstanceTransforms.Length * 2);
+                }
                 modelX.InstanceTransforms[modelXAmountArray[index] - 1] = multiplicatonResultMatrix;
             }
         }

@@ -154,6 +154,7 @@ namespace Megalopolis {
             game.Components.Remove(GlobalSettings.camera);
             GlobalSettings.camera.Dispose();
             GlobalSettings.camera = null;
+            spriteBatch.Dispose();
             // Releases every asset loaded through this content manager.
             contentManager.Unload();
         }

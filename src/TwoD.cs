@@ -57,6 +57,7 @@ namespace Megalopolis
             // One dial texture per whole percent, 0 through 100. Draw then only picks an index
             // instead of rebuilding pixels each frame. textureSourceTimer must already be loaded
             // here, because its size, level count, usage and format are copied.
+            textureSourceTimerPercentage = new Texture2D[101];
             for (int counter = 0; counter < textureSourceTimerPercentage.Length; counter++)
             {
                 textureSourceTimerPercentage[counter] = new Texture2D(graphicsDevice, textureSourceTimer.Width,
@@ -116,9 +117,9 @@ namespace Megalopolis
         Texture2D textureSourceTimer;
         /// <summary>
         /// Length 101 matches indices 0..100, so any percentage handed to drawTimer must stay in
-        /// that range.
+        /// that range. LoadContent creates it, again after UnloadContent has dropped it.
         /// </summary>
-        Texture2D[] textureSourceTimerPercentage = new Texture2D[101];
+        Texture2D[] textureSourceTimerPercentage;
         Texture2D textureTimerBorderDown;
         Texture2D textureTimerBorderUp;
         Texture2D textureDollarGreen;

@@ -9,8 +9,9 @@ using Xunit;
 namespace Megalopolis.Tests
 {
     /// <summary>
-    /// The 3D scene: a played level's shadow pass and fire, models read by the game's reader, the
-    /// supply borders and the particle lifetime.
+    /// The 3D scene: a played level's shadow pass, fire, overlay reload and forested overview, the
+    /// terrain grid's heights, models read by the game's reader, the supply borders and the
+    /// particle lifetime.
     /// </summary>
     public class SceneTests
     {
@@ -32,6 +33,49 @@ namespace Megalopolis.Tests
                 Assert.Equal(0, ActiveParticles(fire));
                 Assert.True(GlobalSettings.currentLevel.StartForestFire());
                 Assert.True(game.TickUntil(delegate { return ActiveParticles(fire) > 0; }, 60));
+
+                // A new graphics device unloads the overlay's content and loads it again.
+                foreach (object component in game.Game.Components)
+                {
+                    if (component is TwoD)
+                    {
+                        typeof(TwoD).GetMethod("UnloadContent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(component, null);
+                        typeof(TwoD).GetMethod("LoadContent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(component, null);
+                    }
+                }
+                game.Tick(2);
+
+                // Grown forests, three trees a cell, all over the map that the level's last two
+                // seconds show whole for the highscore screen.
+                foreach (Field field in GlobalSettings.currentLevel.currentFields)
+                {
+                    field.currentBuilding = (int)Settings.BuildingEnumerator.Forest;
+                    field.currentBuildingEnum = Settings.BuildingEnumerator.Forest;
+                    field.currentBuildingLevel = 3;
+                }
+                GlobalSettings.currentLevel.elapsedGameTime = TimeSpan.FromSeconds(Settings.allLevelSettings[2].timeLimit - 2);
+                Assert.True(game.TickUntil(delegate { return ThreeD.PictureGrabbed; }, 300));
+            }
+        }
+
+        [Fact]
+        public void GridLiftsEveryVertexIncludingTheLastRowAndColumn()
+        {
+            using (TestGame test = new TestGame())
+            {
+                // A grid of 4 by 4 cells on a height texture of 4 by 4 texels, all at half height.
+                Grid grid = new Grid(test.Game);
+                grid.Dimension = 4;
+                Texture2D heights = new Texture2D(test.Game.GraphicsDevice, 4, 4, 1, TextureUsage.None, SurfaceFormat.Single);
+                heights.SetData(new float[] { 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 0.5f });
+                grid.LoadGraphicsContent(ref heights);
+
+                VertexPositionNormalTexture[] vertices = (VertexPositionNormalTexture[])typeof(Grid).GetField("vertices", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
+                Assert.Equal(25, vertices.Length);
+                foreach (VertexPositionNormalTexture vertex in vertices)
+                {
+                    Assert.Equal(0.5f * ModelSettings.maxHeightLevel, vertex.Position.Y);
+                }
             }
         }
 
