@@ -27,7 +27,6 @@ namespace Megalopolis
         /// </summary>
         public void Stop()
         {
-            rumbleTimeDuration = 0.0f;
             leftMotor = 0.0f;
             rightMotor = 0.0f;
         }
@@ -68,6 +67,8 @@ namespace Megalopolis
                     // object out again.
                     rumbleCuePool.Push(allRumbleCues[i]);
                     allRumbleCues.RemoveAt(i);
+                    // The next cue has moved up to this index, so it is taken in this frame too.
+                    i--;
                 }
                 else
                 {

@@ -28,6 +28,14 @@ namespace Megalopolis.Tests
                 game.PlayLevel(2);
                 Assert.True(GlobalSettings.isFreeMode);
                 Assert.Equal(2, GlobalSettings.CurrentLevelID);
+
+                // A fading rumble stopped early, once the level runs, sets the pad's motors to rest.
+                game.Tick(1);
+                RumbleCue cue = Rumble.StartRumble(1000f, 0.5f, 0.5f, true);
+                cue.Stop();
+                game.Tick(1);
+                Assert.True(cue.rumbleTimeCounter < 1000f);
+                Assert.Equal(0f, cue.leftMotor * cue.rumbleRatio);
             }
         }
 
