@@ -21,6 +21,10 @@ namespace Megalopolis
         static StorageDevice storageDevice;
         static StorageContainer container;
         /// <summary>
+        /// Name the open container was opened with. A load or save for another name opens its own.
+        /// </summary>
+        static string containerOpenName;
+        /// <summary>
         /// Results of the pending Guide calls. Each holds only the latest request, so a second
         /// request replaces the first before it is read.
         /// </summary>
@@ -347,8 +351,8 @@ namespace Megalopolis
         }
 
         /// <summary>
-        /// The DeviceChanged handler is added on every completed selection, so after several
-        /// selections one change raises the handler several times.
+        /// The DeviceChanged handler is removed before it is added on a completed selection, so
+        /// after several selections one change still raises it once.
         /// </summary>
         public StorageDevice GetStorageDevice()
         {
@@ -357,6 +361,7 @@ namespace Megalopolis
                 if (storageResult.IsCompleted)
                 {
                     EndShowStorageDeviceSelector = false;
+                    StorageDevice.DeviceChanged -= new EventHandler<EventArgs>(StorageDevice_DeviceChanged);
                     StorageDevice.DeviceChanged += new EventHandler<EventArgs>(StorageDevice_DeviceChanged);
                     return Guide.EndShowStorageDeviceSelector(storageResult);
                 }
@@ -386,12 +391,13 @@ namespace Megalopolis
             if (IsStorageDeviceReady())
             {
                 // The container is opened lazily and shared through a static field, so every load
-                // and save uses the same one until it is disposed.
-                if (container == null || container.IsDisposed)
+                // and save of the same container name uses the same one until it is disposed.
+                if (container == null || container.IsDisposed || containerOpenName != containerName)
                 {
                     try
                     {
                         container = storageDevice.OpenContainer(containerName);
+                        containerOpenName = containerName;
                     }
                     catch (Exception)
                     {
@@ -444,6 +450,9 @@ namespace Megalopolis
                     }
                     else
                     {
+                        fi.Close();
+                        container.Dispose();
+                        container = null;
                         return false;
                     }
                 }
@@ -468,11 +477,12 @@ namespace Megalopolis
         {
             if (IsStorageDeviceReady())
             {
-                if (container == null || container.IsDisposed)
+                if (container == null || container.IsDisposed || containerOpenName != containerName + "_" + gamertag)
                 {
                     try
                     {
                         container = storageDevice.OpenContainer(containerName + "_" + gamertag);
+                        containerOpenName = containerName + "_" + gamertag;
                     }
                     catch (Exception)
                     {
@@ -516,6 +526,7 @@ namespace Megalopolis
                     }
                     else
                     {
+                        fi.Close();
                         return false;
                     }
                 }
@@ -536,11 +547,12 @@ namespace Megalopolis
         {
             if (IsStorageDeviceReady())
             {
-                if (container == null || container.IsDisposed)
+                if (container == null || container.IsDisposed || containerOpenName != containerName)
                 {
                     try
                     {
                         container = storageDevice.OpenContainer(containerName);
+                        containerOpenName = containerName;
                     }
                     catch (Exception)
                     {
@@ -563,7 +575,7 @@ namespace Megalopolis
                         fi = File.Open(fp, FileMode.OpenOrCreate, FileAccess.Read);
                         fileLength = fi.Length;
                     }
-                    catch (FileNotFoundException)
+                    catch (Exception)
                     {
                         return false;
                     }
@@ -587,6 +599,7 @@ namespace Megalopolis
                     }
                     else
                     {
+                        fi.Close();
                         return false;
                     }
                 }
@@ -616,7 +629,7 @@ namespace Megalopolis
                 fi = File.Open(fp, FileMode.OpenOrCreate, FileAccess.Read);
                 fileLength = fi.Length;
             }
-            catch (FileNotFoundException)
+            catch (Exception)
             {
                 return false;
             }
@@ -640,6 +653,7 @@ namespace Megalopolis
             }
             else
             {
+                fi.Close();
                 return false;
             }
         }
@@ -652,11 +666,12 @@ namespace Megalopolis
         {
             if (IsStorageDeviceReady())
             {
-                if (container == null || container.IsDisposed)
+                if (container == null || container.IsDisposed || containerOpenName != containerName)
                 {
                     try
                     {
                         container = storageDevice.OpenContainer(containerName);
+                        containerOpenName = containerName;
                     }
                     catch (Exception)
                     {
@@ -667,10 +682,11 @@ namespace Megalopolis
                 if (container != null && !container.IsDisposed)
                 {
                     string fp = Path.Combine(container.Path, filename);
-                    FileStream fi = File.Open(fp, FileMode.Create);
+                    FileStream fi = null;
 
                     try
                     {
+                        fi = File.Open(fp, FileMode.Create);
                         XmlSerializer x = new XmlSerializer(typeof(T));
 
                         x.Serialize(fi, objectData);
@@ -678,11 +694,11 @@ namespace Megalopolis
                     catch (Exception)
                     {
                         ShowMessageBox(GlobalSettings.PlayerIndex, "Write Error", "Error writing data. Maybe a Memory Unit was disconnected", MessageBoxIcon.Error, 0, "OK");
-                        fi.Close();
                     }
                     finally
                     {
-                        fi.Close();
+                        if (fi != null)
+                            fi.Close();
                     }
                     // Disposing the container is what commits the write to the device, and the
                     // field is cleared so the next access reopens it.
@@ -701,11 +717,12 @@ namespace Megalopolis
         {
             if (IsStorageDeviceReady())
             {
-                if (container == null || container.IsDisposed)
+                if (container == null || container.IsDisposed || containerOpenName != containerName + "_" + gamerTag)
                 {
                     try
                     {
                         container = storageDevice.OpenContainer(containerName + "_" + gamerTag);
+                        containerOpenName = containerName + "_" + gamerTag;
                     }
                     catch (Exception)
                     {
@@ -716,10 +733,11 @@ namespace Megalopolis
                 if (container != null && !container.IsDisposed)
                 {
                     string fp = Path.Combine(container.Path, filename);
-                    FileStream fi = File.Open(fp, FileMode.Create);
+                    FileStream fi = null;
 
                     try
                     {
+                        fi = File.Open(fp, FileMode.Create);
                         XmlSerializer x = new XmlSerializer(typeof(T));
 
                         x.Serialize(fi, objectData);
@@ -727,11 +745,11 @@ namespace Megalopolis
                     catch (Exception)
                     {
                         ShowMessageBox(GlobalSettings.PlayerIndex, "Write Error", "Error writing data. Maybe a Memory Unit was disconnected", MessageBoxIcon.Error, 0, "OK");
-                        fi.Close();
                     }
                     finally
                     {
-                        fi.Close();
+                        if (fi != null)
+                            fi.Close();
                     }
                     container.Dispose();
                     container = null;

@@ -137,14 +137,34 @@ namespace Megalopolis.Tests
                 string folder = Path.Combine(StorageDevice.SaveRoot, "Megalopolis");
                 string settingsFile = Path.Combine(folder, "PlayerSettings.xml");
                 string highscoreFile = Path.Combine(folder, "Highscore.xml");
+                string otherFile = Path.Combine(StorageDevice.SaveRoot, "Megalopolis_Other", "PlayerSettings.xml");
 
+                // An empty settings file reads as none, and new settings are written over it.
+                Directory.CreateDirectory(folder);
+                File.WriteAllText(settingsFile, "");
                 game.ToMainMenu();
-                Assert.True(game.TickUntil(delegate { return File.Exists(settingsFile) && File.Exists(highscoreFile); }, 300));
+                Assert.True(game.TickUntil(delegate { return File.Exists(highscoreFile) && new FileInfo(settingsFile).Length > 0; }, 300));
                 game.Tick(10);
 
                 // Another music volume and another name in the saved files, to be read back.
                 Rewrite(settingsFile, "//playerMusicVolume", 0, "1");
                 Rewrite(highscoreFile, "//PlayerName/string", 10, "Reader");
+
+                // An empty file in another gamertag's container reads as none and is written over. Its
+                // load leaves that container open, and the loads on the next sign-in read the game's own.
+                Directory.CreateDirectory(Path.GetDirectoryName(otherFile));
+                File.WriteAllText(otherFile, "");
+                PlayerSettings other = null;
+                Assert.False(XboxManger.LoadDataFromProfile(ref other, "PlayerSettings.xml", "Other"));
+                XboxManger.SaveDataToDevice(ref GlobalSettings.playerSettings, "PlayerSettings.xml", "Other");
+                Assert.True(XboxManger.LoadDataFromProfile(ref other, "PlayerSettings.xml", "Other"));
+
+                // A save whose container folder has gone fails without a crash; the next one opens it again.
+                Directory.Delete(Path.GetDirectoryName(otherFile), true);
+                XboxManger.SaveDataToDevice(ref GlobalSettings.playerSettings, "PlayerSettings.xml", "Other");
+                XboxManger.SaveDataToDevice(ref GlobalSettings.playerSettings, "PlayerSettings.xml", "Other");
+                Assert.True(File.Exists(otherFile));
+                Assert.True(XboxManger.LoadDataFromProfile(ref other, "PlayerSettings.xml", "Other"));
 
                 game.SignOutToTitle();
                 game.Press("A");
