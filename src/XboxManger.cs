@@ -543,7 +543,7 @@ namespace Megalopolis
         }
 
 
-        public static bool LoadDataFromDevice<T>(ref T objectType, string path, string filename)
+        public static bool LoadDataFromDevice<T>(ref T objectData, string path, string filename)
         {
             if (IsStorageDeviceReady())
             {
@@ -586,7 +586,7 @@ namespace Megalopolis
                         {
                             XmlSerializer x = new XmlSerializer(typeof(T));
 
-                            objectType = (T)x.Deserialize(fi);
+                            objectData = (T)x.Deserialize(fi);
 
                             fi.Close();
                             return true;
@@ -618,7 +618,7 @@ namespace Megalopolis
         /// <summary>
         /// Reads settings shipped with the title. It needs no storage device.
         /// </summary>
-        public static bool LoadSettingsFromGame<T>(ref T objectType, string path, string filename)
+        public static bool LoadSettingsFromGame<T>(ref T objectData, string path, string filename)
         {
             string fp = Path.Combine(StorageContainer.TitleLocation + path.Replace('\\', Path.DirectorySeparatorChar), filename);
             long fileLength;
@@ -640,7 +640,7 @@ namespace Megalopolis
                 {
                     XmlSerializer x = new XmlSerializer(typeof(T));
 
-                    objectType = (T)x.Deserialize(fi);
+                    objectData = (T)x.Deserialize(fi);
 
                     fi.Close();
                     return true;
