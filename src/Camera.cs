@@ -168,13 +168,13 @@ namespace Megalopolis
                     {
                         //--- position
                         GlobalSettings.CursorPositionPoint.X += (currentGamePadState.ThumbSticks.Left.X) * timeDifference *
-                            (0.1f + (float)GlobalSettings.playerSettings.playerleftThumbstickSensitivity * 0.5f);
+                            (0.1f + GlobalSettings.playerSettings.playerleftThumbstickSensitivity * 0.5f);
                         // Speed scales with stick tilt, frame time and sensitivity. At full tilt,
                         // 16 ms and sensitivity 1, this is 16 * (0.1 + 0.5) = 9.6 units per frame.
                         // Y is subtracted because stick up is positive while screen Y grows
                         // downward.
                         GlobalSettings.CursorPositionPoint.Y -= (currentGamePadState.ThumbSticks.Left.Y) * timeDifference *
-                            (0.1f + (float)GlobalSettings.playerSettings.playerleftThumbstickSensitivity * 0.5f);
+                            (0.1f + GlobalSettings.playerSettings.playerleftThumbstickSensitivity * 0.5f);
                     }
                     //--- operate cursor-position by dpad
                     if (currentGamePadState.DPad.Right == ButtonState.Pressed && lastGamePadState.DPad.Right == ButtonState.Released)
