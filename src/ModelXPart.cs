@@ -195,13 +195,13 @@ namespace Megalopolis
                 this.effect.Parameters["World"].SetValue(Matrix.CreateRotationY(camera.CameraRotation) * Matrix.CreateTranslation(camera.CameraTranslation));
                 this.effect.Parameters["View"].SetValue(camera.View);
                 this.effect.Parameters["Projection"].SetValue(camera.Projection);
-                this.effect.Parameters["Texture"].SetValue((Texture)texture);
+                this.effect.Parameters["Texture"].SetValue(texture);
 
                 // Cursors and tornado cones come without a depth texture and get no shadow.
                 if (ModelSettings.withShadow && depthTexture != null)
                 {
                     this.effect.Parameters["UseShadow"].SetValue(true);
-                    this.effect.Parameters["ShadowTexture"].SetValue((Texture)depthTexture);
+                    this.effect.Parameters["ShadowTexture"].SetValue(depthTexture);
                 }
                 else
                 {

@@ -469,7 +469,7 @@ namespace Megalopolis
                     }
                     else
                     {
-                        light.DisasterPower = (float)0;
+                        light.DisasterPower = 0;
                     }
 
 
