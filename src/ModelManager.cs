@@ -774,18 +774,18 @@ namespace Megalopolis
                                     modelHumanActualNumber = modelTransparentNumberTree;
                                     // The tree preview scale is CursorLevel / 3 + 1.5, because 1 *
                                     // 1.5 binds first: level 0 gives 1.5 and level 3 gives 2.5.
-                                    scaleFactorCursorBuilding = (float)(((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f);
+                                    scaleFactorCursorBuilding = ((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f;
                                 }
                                 else
                                 {
                                     modelHumanActualNumber = modelTransparentNumberTree;
-                                    scaleFactorCursorBuilding = (float)(((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f);
+                                    scaleFactorCursorBuilding = ((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f;
                                 }
                             }
                             else
                             {
                                 modelHumanActualNumber = modelTransparentNumberTree;
-                                scaleFactorCursorBuilding = (float)(((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f);
+                                scaleFactorCursorBuilding = ((float)GlobalSettings.CursorLevel) / 3 + 1 * 1.5f;
                             }
                             break;
 
@@ -834,45 +834,45 @@ namespace Megalopolis
 
                         if (modelX[modelHumanActualNumber].Name == "Powerplant_Wind_1")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_Wind_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_Wind_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if(modelX[modelHumanActualNumber].Name == "Powerplant_Wind_2")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_Wind_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_Wind_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if(modelX[modelHumanActualNumber].Name == "Powerplant_Wind_3")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_Wind_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_Wind_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                     }
                     else if (modelX[modelHumanActualNumber].BuildingType == "Powerplant_River")
                     {
                         if (modelX[modelHumanActualNumber].Name == "Powerplant_River_1")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_River_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_River_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if (modelX[modelHumanActualNumber].Name == "Powerplant_River_2")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_River_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_River_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if (modelX[modelHumanActualNumber].Name == "Powerplant_River_3")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Powerplant_River_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Powerplant_River_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                     }
                     else if (modelX[modelHumanActualNumber].BuildingType == "Factory_Mall")
                     {
                         if (modelX[modelHumanActualNumber].Name == "Factory_Mall_1")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Factory_Mall_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Factory_Mall_1_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if (modelX[modelHumanActualNumber].Name == "Factory_Mall_2")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Factory_Mall_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Factory_Mall_2_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                         else if (modelX[modelHumanActualNumber].Name == "Factory_Mall_3")
                         {
-                            InitializeModel(ref modelX[(int)GetModelXNumber("Factory_Mall_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
+                            InitializeModel(ref modelX[GetModelXNumber("Factory_Mall_3_Static")], ref cursorPosition, ref modelXCenterTranslation, modelXRotationX, cursorRotationY, modelXRotationZ, modelXScale * scaleFactorCursorBuilding, currentHabitableModelNumber, 0);
                         }
                     }
                     else if (modelX[modelHumanActualNumber].BuildingType == "Factory_Ecologic")
@@ -1709,9 +1709,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (42.58f - modelX[(int)GetModelXNumber("House_1_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (42.58f - modelX[GetModelXNumber("House_1_1")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 40.04f * modelXScale;
-                                                    modelOffset.Z += (-38.79f - modelX[(int)GetModelXNumber("House_1_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-38.79f - modelX[GetModelXNumber("House_1_1")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1720,9 +1720,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorCursorBuilding = 0.35f;
 
-                                                    modelOffset.X += (64.13f - modelX[(int)GetModelXNumber("House_1_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (64.13f - modelX[GetModelXNumber("House_1_2")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 49.78f * modelXScale;
-                                                    modelOffset.Z += (-76.69f - modelX[(int)GetModelXNumber("House_1_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-76.69f - modelX[GetModelXNumber("House_1_2")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorCursorBuilding, 0, 0);
                                                 }
@@ -1731,9 +1731,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (31.31f - modelX[(int)GetModelXNumber("House_1_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (31.31f - modelX[GetModelXNumber("House_1_3")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 28.8f * modelXScale;
-                                                    modelOffset.Z += (-55.12f - modelX[(int)GetModelXNumber("House_1_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-55.12f - modelX[GetModelXNumber("House_1_3")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1742,9 +1742,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (56.19f - modelX[(int)GetModelXNumber("House_2_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (56.19f - modelX[GetModelXNumber("House_2_1")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 51f * modelXScale;
-                                                    modelOffset.Z += (-56.65f - modelX[(int)GetModelXNumber("House_2_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-56.65f - modelX[GetModelXNumber("House_2_1")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
@@ -1762,9 +1762,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (24.35f - modelX[(int)GetModelXNumber("House_2_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (24.35f - modelX[GetModelXNumber("House_2_2")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 71f * modelXScale;
-                                                    modelOffset.Z += (-18.78f - modelX[(int)GetModelXNumber("House_2_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-18.78f - modelX[GetModelXNumber("House_2_2")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
@@ -1779,9 +1779,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (41.63f - modelX[(int)GetModelXNumber("House_2_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (41.63f - modelX[GetModelXNumber("House_2_3")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 71f * modelXScale;
-                                                    modelOffset.Z += (-20.7f - modelX[(int)GetModelXNumber("House_2_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-20.7f - modelX[GetModelXNumber("House_2_3")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
@@ -1796,9 +1796,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (30.16f - modelX[(int)GetModelXNumber("House_3_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_1")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 151f * modelXScale;
-                                                    modelOffset.Z += (-59.78f - modelX[(int)GetModelXNumber("House_3_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_1")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
@@ -1819,9 +1819,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (46.31f - modelX[(int)GetModelXNumber("House_3_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (46.31f - modelX[GetModelXNumber("House_3_2")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 53f * modelXScale;
-                                                    modelOffset.Z += (-67.2f - modelX[(int)GetModelXNumber("House_3_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-67.2f - modelX[GetModelXNumber("House_3_2")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
@@ -1842,9 +1842,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (30.16f - modelX[(int)GetModelXNumber("House_3_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_3")].Center.X) * modelXScale * rotationX;
                                                     modelOffset.Y += 153f * modelXScale;
-                                                    modelOffset.Z += (-59.78f - modelX[(int)GetModelXNumber("House_3_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_3")].Center.Z) * modelXScale * rotationY;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
