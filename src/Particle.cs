@@ -320,7 +320,7 @@ namespace Megalopolis
                                             // into 0 to 2. The forest case uses it to choose plume
                                             // 18, 19 or 20. A level of 0 would give -1 and select
                                             // plume 17.
-                                            int currentBuildingLevel = (int)level.currentFields[y, x].currentBuildingLevel - 1;
+                                            int currentBuildingLevel = level.currentFields[y, x].currentBuildingLevel - 1;
                                             float HeightOffset = 0;
 
                                             // The plume height follows the highest terrain point
@@ -337,7 +337,7 @@ namespace Megalopolis
                                             {
                                                 // Powerplant Coal
                                                 case Settings.BuildingEnumerator.PowerPlantCoal:
-                                                    switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                    switch (level.currentFields[y, x].currentBuildingLevel)
                                                     {
                                                         // Level 1
                                                         case 1:
@@ -413,7 +413,7 @@ namespace Megalopolis
                                                     break;
                                                 // Powerplant Gas
                                                 case Settings.BuildingEnumerator.PowerPlantGas:
-                                                    switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                    switch (level.currentFields[y, x].currentBuildingLevel)
                                                     {
                                                         // Level 1
                                                         case 1:
@@ -457,7 +457,7 @@ namespace Megalopolis
                                                     break;
                                                 // Powerplant Nuclear
                                                 case Settings.BuildingEnumerator.PowerPlantNuclear:
-                                                    switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                    switch (level.currentFields[y, x].currentBuildingLevel)
                                                     {
                                                         // Level 1
                                                         case 1:
@@ -524,9 +524,8 @@ namespace Megalopolis
                                                             break;
                                                     }
 
-                                                    // The cases match the building level directly,
-                                                    // without the int cast used elsewhere; levels
-                                                    // outside 1-3 emit nothing.
+                                                    // The cases match the building level directly;
+                                                    // levels outside 1-3 emit nothing.
                                                     switch (level.currentFields[y, x].currentBuildingLevel)
                                                     {
                                                         // Level 1
@@ -680,7 +679,7 @@ namespace Megalopolis
                                                     break;
                                                 // Factory
                                                 case Settings.BuildingEnumerator.FactoryConsumergoods:
-                                                    switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                    switch (level.currentFields[y, x].currentBuildingLevel)
                                                     {
                                                         // Level 1
                                                         case 1:
@@ -752,7 +751,7 @@ namespace Megalopolis
                                                                 slumsMult2 += 20;
                                                                 break;
                                                         }
-                                                        switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                        switch (level.currentFields[y, x].currentBuildingLevel)
                                                         {
                                                             // Level 1
                                                             case 1:
@@ -786,7 +785,7 @@ namespace Megalopolis
                                                     else
                                                     {
                                                         // Randomize each horvood and weatherside
-                                                        switch ((int)level.currentFields[y, x].currentBuildingLevel)
+                                                        switch (level.currentFields[y, x].currentBuildingLevel)
                                                         {
                                                             // Level 1
                                                             case 1:
