@@ -1090,13 +1090,13 @@ namespace Megalopolis
 
                         // 8 pi per cell is four turns of the big cone per cell crossed. The small
                         // cone turns 3.9 times, so the two cones drift apart.
-                        cursorRotationY = scaleFactor * 3.141592653589784f * 2 * 4;
+                        cursorRotationY = scaleFactor * MathHelper.Pi * 2 * 4;
 
                         InitializeModel(ref modelX[modelArrowActualNumber], ref stormPosition, ref modelXCenterTranslation, 0, cursorRotationY, 0, modelXScale * scaleFactorCursorBuilding, 0, 0);
 
                         modelArrowActualNumber = GetModelXNumber("Tornado_Cone_Small");
 
-                        cursorRotationY = scaleFactor * 3.141592653589784f * 2 * 3.9f;
+                        cursorRotationY = scaleFactor * MathHelper.Pi * 2 * 3.9f;
 
                         InitializeModel(ref modelX[modelArrowActualNumber], ref stormPosition, ref modelXCenterTranslation, 0, cursorRotationY, 0, modelXScale * scaleFactorCursorBuilding, 0, 0);
                     }

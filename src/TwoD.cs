@@ -424,7 +424,7 @@ namespace Megalopolis
                     {
                         // Light pulse follows sin(t*pi)*10. It is 0 at the start, 10 at t = 0.5,
                         // and falls back toward 0.
-                        light.DisasterPower = (float)System.Math.Sin(offestTimer * 3.1415927f) * 10.0f;
+                        light.DisasterPower = (float)System.Math.Sin(offestTimer * MathHelper.Pi) * 10.0f;
 
                         Vector3 gridInWorldUpperLeft = Vector3.Zero;
                         gridInWorldUpperLeft.X = -496.0f;
@@ -465,7 +465,7 @@ namespace Megalopolis
                     // after the animation.
                     if (offestTimer < 0.95f)
                     {
-                        light.DisasterPower = (float)System.Math.Sin(offestTimer * 3.1415927f) * 10.0f;
+                        light.DisasterPower = (float)System.Math.Sin(offestTimer * MathHelper.Pi) * 10.0f;
                     }
                     else
                     {
