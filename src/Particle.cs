@@ -331,7 +331,7 @@ namespace Megalopolis
                                             // On river fields the terrain height is replaced by a
                                             // fixed 27, whatever the terrain lookup returned.
                                             if (level.currentFields[y, x].currentFieldTypeEnum == Settings.FieldTypes.river)
-                                                HeightOffset = 27;
+                                                HeightOffset = ModelManager.StiltsHeight;
 
                                             switch (level.currentFields[y, x].currentBuildingEnum)
                                             {
