@@ -182,19 +182,19 @@ namespace Megalopolis
                         // D-pad moves exactly one 32-unit cell on the press frame only. The
                         // else-if chain allows one direction per frame, so right wins over the
                         // others.
-                        GlobalSettings.CursorPositionPoint.X += 32;
+                        GlobalSettings.CursorPositionPoint.X += GlobalSettings.CellSizeX;
                     }
                     else if (currentGamePadState.DPad.Left == ButtonState.Pressed && lastGamePadState.DPad.Left == ButtonState.Released)
                     {
-                        GlobalSettings.CursorPositionPoint.X -= 32;
+                        GlobalSettings.CursorPositionPoint.X -= GlobalSettings.CellSizeX;
                     }
                     else if (currentGamePadState.DPad.Up == ButtonState.Pressed && lastGamePadState.DPad.Up == ButtonState.Released)
                     {
-                        GlobalSettings.CursorPositionPoint.Y -= 32;
+                        GlobalSettings.CursorPositionPoint.Y -= GlobalSettings.CellSizeY;
                     }
                     else if (currentGamePadState.DPad.Down == ButtonState.Pressed && lastGamePadState.DPad.Down == ButtonState.Released)
                     {
-                        GlobalSettings.CursorPositionPoint.Y += 32;
+                        GlobalSettings.CursorPositionPoint.Y += GlobalSettings.CellSizeY;
                     }
                     // Keeps the cursor within 64..928 horizontally and 96..928 vertically after
                     // both stick and d-pad movement.
@@ -216,14 +216,14 @@ namespace Megalopolis
                     }
 
                     //--- get cursor tile position
-                    GlobalSettings.CursorPositionCellX = (int)(Math.Round(GlobalSettings.CursorPositionPoint.X/32.0f)*32.0f);
-                    GlobalSettings.CursorPositionCellY = (int)(Math.Round(GlobalSettings.CursorPositionPoint.Y/32.0f)*32.0f);
+                    GlobalSettings.CursorPositionCellX = (int)(Math.Round(GlobalSettings.CursorPositionPoint.X/GlobalSettings.CellSizeX)*GlobalSettings.CellSizeX);
+                    GlobalSettings.CursorPositionCellY = (int)(Math.Round(GlobalSettings.CursorPositionPoint.Y/GlobalSettings.CellSizeY)*GlobalSettings.CellSizeY);
                     // The tile index divides by the cell size times the back-buffer scale. At
                     // scale 1, cell 96 becomes tile 3.
                     GlobalSettings.CurrentTilePositionX = 
-                        (int)(Math.Round(GlobalSettings.CursorPositionCellX / (32 * GlobalSettings.PreferredBackBufferScaleWidth)));
+                        (int)(Math.Round(GlobalSettings.CursorPositionCellX / (GlobalSettings.CellSizeX * GlobalSettings.PreferredBackBufferScaleWidth)));
                     GlobalSettings.CurrentTilePositionY = 
-                        (int)(Math.Round(GlobalSettings.CursorPositionCellY / (32 * GlobalSettings.PreferredBackBufferScaleHeight)));
+                        (int)(Math.Round(GlobalSettings.CursorPositionCellY / (GlobalSettings.CellSizeY * GlobalSettings.PreferredBackBufferScaleHeight)));
                     // Tile indices are kept within 0..31 whatever the scale produces.
                     if (GlobalSettings.CurrentTilePositionX > 31)
                     {
