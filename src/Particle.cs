@@ -312,9 +312,9 @@ namespace Megalopolis
                                             // The grid index is reversed (31 - x), so x = 0 maps
                                             // to -496 + 31*32 = 496 and x = 31 maps to -496. This
                                             // assumes a 32 by 32 grid.
-                                            vectorPosition.X = origin.X + (31 - x) * 32;
+                                            vectorPosition.X = origin.X + (31 - x) * Landscape.kachelSize;
                                             vectorPosition.Y = origin.Y + 0;
-                                            vectorPosition.Z = origin.Z + (31 - y) * 32;
+                                            vectorPosition.Z = origin.Z + (31 - y) * Landscape.kachelSize;
 
                                             // Building levels run from 1 to 3, so this turns them
                                             // into 0 to 2. The forest case uses it to choose plume

@@ -182,9 +182,9 @@ namespace Megalopolis
                 Vector3 vecWorld = Vector3.Zero;
                 // Cell index maps to world space mirrored around the grid. Cell 0 lands at -496 +
                 // 31*32 = 496, and cell 31 lands at -496, with 32 units between cells.
-                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * 32;
+                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * Landscape.kachelSize;
                 vecWorld.Y = gridInWorldUpperLeft.Y + 40.0f;
-                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * 32;
+                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * Landscape.kachelSize;
 
 
 
@@ -263,9 +263,9 @@ namespace Megalopolis
                     currentOffsetHeight += Landscape.FindHeighestPointInCell(positionX, positionY, false);
 
                     Vector3 vecWorld = Vector3.Zero;
-                    vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * 32 + 4.0f;
+                    vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * Landscape.kachelSize + 4.0f;
                     vecWorld.Y = gridInWorldUpperLeft.Y + currentOffsetHeight + 30;
-                    vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * 32 - 4.0f;
+                    vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * Landscape.kachelSize - 4.0f;
 
 
 
@@ -333,9 +333,9 @@ namespace Megalopolis
                 currentOffsetHeight += Landscape.FindHeighestPointInCell(positionX, positionY, false);
 
                 Vector3 vecWorld = Vector3.Zero;
-                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * 32 + 3.0f;
+                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * Landscape.kachelSize + 3.0f;
                 vecWorld.Y = gridInWorldUpperLeft.Y + currentOffsetHeight + 25.0f;
-                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * 32 - 3.0f;
+                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * Landscape.kachelSize - 3.0f;
 
 
 
@@ -385,9 +385,9 @@ namespace Megalopolis
                 currentOffsetHeight += Landscape.FindHeighestPointInCell(positionX, positionY, false);
 
                 Vector3 vecWorld = Vector3.Zero;
-                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * 32 + 5.0f;
+                vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * Landscape.kachelSize + 5.0f;
                 vecWorld.Y = gridInWorldUpperLeft.Y + currentOffsetHeight + 35.0f;
-                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * 32 - 5.0f;
+                vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * Landscape.kachelSize - 5.0f;
 
 
 
@@ -434,9 +434,9 @@ namespace Megalopolis
                         currentOffsetHeight += Landscape.FindHeighestPointInCell(positionX, positionY, false);
 
                         Vector3 vecWorld = Vector3.Zero;
-                        vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * 32- 2.0f + 5.0f;
+                        vecWorld.X = gridInWorldUpperLeft.X + (31 - positionX) * Landscape.kachelSize- 2.0f + 5.0f;
                         vecWorld.Y = gridInWorldUpperLeft.Y + currentOffsetHeight + 20.0f;
-                        vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * 32- 2.0f;
+                        vecWorld.Z = gridInWorldUpperLeft.Z + (31 - positionY) * Landscape.kachelSize- 2.0f;
 
 
 
