@@ -20,7 +20,7 @@ namespace Megalopolis {
         private ModelManager modelManager;
         private ColorX colorX;
         Shadow shadow;
-        TwoD timer;
+        TwoD twoD;
         Particle particle;
         private SpriteBatch spriteBatch;
         public static bool MakeScreenshot;
@@ -96,11 +96,11 @@ namespace Megalopolis {
             cloud = new Cloud(game, ref contentManager, ref graphicsDevice, ref level, ref textureManager, ref light, ref colorX);
             game.Components.Add(cloud);
 
-            timer = new TwoD(game, ref contentManager, ref graphicsDevice, ref landscape, ref light, ref level, ref GlobalSettings.camera);
+            twoD = new TwoD(game, ref contentManager, ref graphicsDevice, ref landscape, ref light, ref level, ref GlobalSettings.camera);
             // Components draw in ascending DrawOrder, so this one draws after those left at the
             // default 0.
-            timer.DrawOrder = 90;
-            game.Components.Add(timer);
+            twoD.DrawOrder = 90;
+            game.Components.Add(twoD);
 
             particle = new Particle(game, ref contentManager, ref graphicsDevice, ref landscape, ref modelManager, ref GlobalSettings.camera, ref level);
             game.Components.Add(particle);
@@ -125,10 +125,10 @@ namespace Megalopolis {
                 particle.Dispose();
                 particle = null;
             }
-            if (timer != null) {
-                game.Components.Remove(timer);
-                timer.Dispose();
-                timer = null;
+            if (twoD != null) {
+                game.Components.Remove(twoD);
+                twoD.Dispose();
+                twoD = null;
             }
             if (water != null) {
                 game.Components.Remove(water);
