@@ -90,19 +90,19 @@ namespace Megalopolis
             float waterLevel = ModelSettings.maxHeightLevel / 8f;
 
             float deepFactor = 8f;
-            float lightIntensity = 0;
+            float floodProgress = 0;
             if (level.StartFlood || level.finalWarning)
             {
                 // Progress runs from 0 at flood start to 1 at floodTimeSpan; it blends the water
                 // height from maxHeightLevel/8 up to maxHeightLevel/4 and the height factor from 8
                 // down to 0.5, so at 0.5 the height factor is 4.25.
-                lightIntensity = (float)level.floodTimer / (float)level.floodTimeSpan;
-                waterLevel = ModelSettings.maxHeightLevel / 4f * lightIntensity + (ModelSettings.maxHeightLevel / 8f * (1 - lightIntensity));
-                deepFactor = 0.5f * lightIntensity + 8 * (1 - lightIntensity);
+                floodProgress = (float)level.floodTimer / (float)level.floodTimeSpan;
+                waterLevel = ModelSettings.maxHeightLevel / 4f * floodProgress + (ModelSettings.maxHeightLevel / 8f * (1 - floodProgress));
+                deepFactor = 0.5f * floodProgress + 8 * (1 - floodProgress);
 
                 // Darker the light, then bright the light. Setting the darkness to be exactly 0 in the end
-                if (lightIntensity < 0.95f) 
-                    light.DisasterPower = -(float)Math.Sin(lightIntensity * MathHelper.Pi) * 0.3f;
+                if (floodProgress < 0.95f) 
+                    light.DisasterPower = -(float)Math.Sin(floodProgress * MathHelper.Pi) * 0.3f;
                 else
                     light.DisasterPower = 0;
             }
@@ -139,8 +139,8 @@ namespace Megalopolis
             effect.Parameters["ReflectionTintColor"].SetValue(new Vector3(0.7f, 0.8f, 0.9f));
             // Reflection and water colour drop by up to a fifth as the flood advances, e.g. 0.8 at
             // the end.
-            effect.Parameters["ReflectionStrength"].SetValue(1.0f - lightIntensity / 5);
-            effect.Parameters["WaterColorStrength"].SetValue(1f - lightIntensity / 5);
+            effect.Parameters["ReflectionStrength"].SetValue(1.0f - floodProgress / 5);
+            effect.Parameters["WaterColorStrength"].SetValue(1f - floodProgress / 5);
 
             effect.Parameters["WaveAmplitude"].SetValue(0.1f);
             effect.Parameters["WaveFrequency"].SetValue(1.5f);
