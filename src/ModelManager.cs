@@ -1681,8 +1681,8 @@ namespace Megalopolis
                                                 modelOffset.Y = modelXOriginPlusTranslation.Y - 3 * modelXScale;
                                                 modelOffset.Z = modelXOriginPlusTranslation.Z;
 
-                                                float rotationX = 0;
-                                                float rotationY = 0;
+                                                float mirrorX = 0;
+                                                float mirrorZ = 0;
 
                                                 // Parity 0 keeps the offsets as measured and parity
                                                 // 1 mirrors them in X and Z, matching the 0 or pi
@@ -1690,12 +1690,12 @@ namespace Megalopolis
                                                 switch (currentHabitableModelNumber)
                                                 {
                                                     case 0:
-                                                        rotationX = 1f;
-                                                        rotationY = 1f;
+                                                        mirrorX = 1f;
+                                                        mirrorZ = 1f;
                                                         break;
                                                     case 1:
-                                                        rotationX = -1f;
-                                                        rotationY = -1f;
+                                                        mirrorX = -1f;
+                                                        mirrorZ = -1f;
                                                         break;
                                                 }
 
@@ -1709,9 +1709,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (42.58f - modelX[GetModelXNumber("House_1_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (42.58f - modelX[GetModelXNumber("House_1_1")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 40.04f * modelXScale;
-                                                    modelOffset.Z += (-38.79f - modelX[GetModelXNumber("House_1_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-38.79f - modelX[GetModelXNumber("House_1_1")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1720,9 +1720,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorCursorBuilding = 0.35f;
 
-                                                    modelOffset.X += (64.13f - modelX[GetModelXNumber("House_1_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (64.13f - modelX[GetModelXNumber("House_1_2")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 49.78f * modelXScale;
-                                                    modelOffset.Z += (-76.69f - modelX[GetModelXNumber("House_1_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-76.69f - modelX[GetModelXNumber("House_1_2")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorCursorBuilding, 0, 0);
                                                 }
@@ -1731,9 +1731,9 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (31.31f - modelX[GetModelXNumber("House_1_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (31.31f - modelX[GetModelXNumber("House_1_3")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 28.8f * modelXScale;
-                                                    modelOffset.Z += (-55.12f - modelX[GetModelXNumber("House_1_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-55.12f - modelX[GetModelXNumber("House_1_3")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1742,18 +1742,18 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (56.19f - modelX[GetModelXNumber("House_2_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (56.19f - modelX[GetModelXNumber("House_2_1")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 51f * modelXScale;
-                                                    modelOffset.Z += (-56.65f - modelX[GetModelXNumber("House_2_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-56.65f - modelX[GetModelXNumber("House_2_1")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
                                                     // Each later tree is offset from the previous one,
                                                     // because modelOffset keeps accumulating, not from
                                                     // the house center.
-                                                    modelOffset.X += 16.579998f * modelXScale * rotationX;
+                                                    modelOffset.X += 16.579998f * modelXScale * mirrorX;
                                                     modelOffset.Y += 20f * modelXScale;
-                                                    modelOffset.Z += 15 * modelXScale * rotationY;
+                                                    modelOffset.Z += 15 * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1762,15 +1762,15 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (24.35f - modelX[GetModelXNumber("House_2_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (24.35f - modelX[GetModelXNumber("House_2_2")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 71f * modelXScale;
-                                                    modelOffset.Z += (-18.78f - modelX[GetModelXNumber("House_2_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-18.78f - modelX[GetModelXNumber("House_2_2")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 52.520004f * modelXScale * rotationX;
+                                                    modelOffset.X += 52.520004f * modelXScale * mirrorX;
                                                     modelOffset.Y += 0f * modelXScale;
-                                                    modelOffset.Z += -19.960001f * modelXScale * rotationY;
+                                                    modelOffset.Z += -19.960001f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1779,15 +1779,15 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (41.63f - modelX[GetModelXNumber("House_2_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (41.63f - modelX[GetModelXNumber("House_2_3")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 71f * modelXScale;
-                                                    modelOffset.Z += (-20.7f - modelX[GetModelXNumber("House_2_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-20.7f - modelX[GetModelXNumber("House_2_3")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 30.09f * modelXScale * rotationX;
+                                                    modelOffset.X += 30.09f * modelXScale * mirrorX;
                                                     modelOffset.Y += 0f * modelXScale;
-                                                    modelOffset.Z += -34 * modelXScale * rotationY;
+                                                    modelOffset.Z += -34 * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1796,21 +1796,21 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_1")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_1")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 151f * modelXScale;
-                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_1")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_1")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 0 * modelXScale * rotationX;
+                                                    modelOffset.X += 0 * modelXScale * mirrorX;
                                                     modelOffset.Y += 1 * modelXScale;
-                                                    modelOffset.Z += 41.629997f * modelXScale * rotationY;
+                                                    modelOffset.Z += 41.629997f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 41.55f * modelXScale * rotationX;
+                                                    modelOffset.X += 41.55f * modelXScale * mirrorX;
                                                     modelOffset.Y += 0f * modelXScale;
-                                                    modelOffset.Z += 0f * modelXScale * rotationY;
+                                                    modelOffset.Z += 0f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1819,21 +1819,21 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (46.31f - modelX[GetModelXNumber("House_3_2")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (46.31f - modelX[GetModelXNumber("House_3_2")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 53f * modelXScale;
-                                                    modelOffset.Z += (-67.2f - modelX[GetModelXNumber("House_3_2")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-67.2f - modelX[GetModelXNumber("House_3_2")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 20.069996f * modelXScale * rotationX;
+                                                    modelOffset.X += 20.069996f * modelXScale * mirrorX;
                                                     modelOffset.Y += 50f * modelXScale;
-                                                    modelOffset.Z += -0.060005188f * modelXScale * rotationY;
+                                                    modelOffset.Z += -0.060005188f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += -10.069996f * modelXScale * rotationX;
+                                                    modelOffset.X += -10.069996f * modelXScale * mirrorX;
                                                     modelOffset.Y += 50f * modelXScale;
-                                                    modelOffset.Z += 30.060001f * modelXScale * rotationY;
+                                                    modelOffset.Z += 30.060001f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
@@ -1842,21 +1842,21 @@ namespace Megalopolis
                                                     modelXBasicNumberDefaultTree = modelXNumberDefaultTree;
                                                     scaleFactorUpgrade = 0.35f;
 
-                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_3")].Center.X) * modelXScale * rotationX;
+                                                    modelOffset.X += (30.16f - modelX[GetModelXNumber("House_3_3")].Center.X) * modelXScale * mirrorX;
                                                     modelOffset.Y += 153f * modelXScale;
-                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_3")].Center.Z) * modelXScale * rotationY;
+                                                    modelOffset.Z += (-59.78f - modelX[GetModelXNumber("House_3_3")].Center.Z) * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 14.060001f * modelXScale * rotationX;
+                                                    modelOffset.X += 14.060001f * modelXScale * mirrorX;
                                                     modelOffset.Y += -25f * modelXScale;
-                                                    modelOffset.Z += 41.629997f * modelXScale * rotationY;
+                                                    modelOffset.Z += 41.629997f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
 
-                                                    modelOffset.X += 32.059998f * modelXScale * rotationX;
+                                                    modelOffset.X += 32.059998f * modelXScale * mirrorX;
                                                     modelOffset.Y += -25f * modelXScale;
-                                                    modelOffset.Z += -32.840004f * modelXScale * rotationY;
+                                                    modelOffset.Z += -32.840004f * modelXScale * mirrorZ;
 
                                                     InitializeModel(ref modelX[modelXBasicNumberDefaultTree].modelXTransparent, ref modelOffset, ref modelXCenterTranslation, 0f, modelXRotationY, 0f, modelXScale * scaleFactorUpgrade, 0, 0);
                                                 }
