@@ -299,17 +299,17 @@ namespace Megalopolis
 
                 this.animationTimer = this.animationTimer + 0.025f;
                 // Frame index 0..63 on a 16 by 4 sprite sheet.
-                int num = ((int)(this.animationTimer * 64)) % 64; /* extract animation frame */
+                int frame = ((int)(this.animationTimer * 64)) % 64;
 
                 // The destination is one cell, centered horizontally, with its top one cell height
-                // above three quarters of the viewport. The source cell is column num % 16 and row
-                // num / 16, so num 37 picks column 5, row 2.
+                // above three quarters of the viewport. The source cell is column frame % 16 and row
+                // frame / 16, so frame 37 picks column 5, row 2.
                 spriteBatch.Draw(this.textureLoadingAnimation,
                                 new Rectangle(viewport.Width / 2 - this.textureLoadingAnimation.Width / (16 * 2),
                                             viewport.Height / 4 * 3 - this.textureLoadingAnimation.Height / (4),
                                             this.textureLoadingAnimation.Width / 16,
                                             this.textureLoadingAnimation.Height / 4),
-                                            new Rectangle((int)(this.textureLoadingAnimation.Width / 16f) * (num % 16), (int)(this.textureLoadingAnimation.Height / 4f) * (num / 16),
+                                            new Rectangle((int)(this.textureLoadingAnimation.Width / 16f) * (frame % 16), (int)(this.textureLoadingAnimation.Height / 4f) * (frame / 16),
                                             this.textureLoadingAnimation.Width / 16, this.textureLoadingAnimation.Height / 4), 
                                             Color.White);
 
