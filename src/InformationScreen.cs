@@ -431,15 +431,15 @@ namespace Megalopolis
 
                     // credit text movement
                     {
-                        int y;
-                        int d = 0;
-                        int c = 0;
+                        int visibleHeight;
+                        int scrolled = 0;
+                        int clipped = 0;
 
-                        // position counts frames since the credits started. d is how many pixels
+                        // position counts frames since the credits started. scrolled is how many pixels
                         // of the image have scrolled up from the bottom edge.
                         if (position >= 0.0f)
                         {
-                            d = (int)position;
+                            scrolled = (int)position;
                         }
 
                         // check for the end here...when the image is to big to
@@ -450,15 +450,15 @@ namespace Megalopolis
                             exitNow = true;
                         }
 
-                        // y position on the viewport
-                        y = d;
+                        // visible height of the image on the viewport
+                        visibleHeight = scrolled;
                         // we need scroll effect till the texture is over
-                        if (y > textureCredits.Height)
+                        if (visibleHeight > textureCredits.Height)
                         {
                             // reset it
-                            y = textureCredits.Height;
-                            // y has just been set to the texture height, so c is always 0 here.
-                            c = y - textureCredits.Height;
+                            visibleHeight = textureCredits.Height;
+                            // visibleHeight has just been set to the texture height, so clipped is always 0 here.
+                            clipped = visibleHeight - textureCredits.Height;
                         }
 
                         // The speed is one pixel per drawn frame, so the scroll rate depends on
@@ -466,9 +466,9 @@ namespace Megalopolis
                         position += 1.0f; // the credits speed
 
                         // renders the credits, just one picture
-                        spriteBatch.Draw(textureCredits, new Rectangle((viewport.Width / 2) - (textureCredits.Width / 2), viewport.Height - d, textureCredits.Width, y - c),
-                                                        new Rectangle(c, 0, textureCredits.Width,
-                                                                       y), new Color(fade, fade, fade, fade));
+                        spriteBatch.Draw(textureCredits, new Rectangle((viewport.Width / 2) - (textureCredits.Width / 2), viewport.Height - scrolled, textureCredits.Width, visibleHeight - clipped),
+                                                        new Rectangle(clipped, 0, textureCredits.Width,
+                                                                       visibleHeight), new Color(fade, fade, fade, fade));
                     }
 
                     break;
