@@ -48,10 +48,10 @@ namespace Megalopolis
 
             SetMenuEntryText();
 
-            MenuEntry pMenuEntry = new MenuEntry("Back");
+            MenuEntry backMenuEntry = new MenuEntry("Back");
 
             // Hook up menu event handlers.
-            pMenuEntry.Selected += OnCancel;
+            backMenuEntry.Selected += OnCancel;
 
             // Add entries to the menu.
             MenuEntries.Add(this.MusicVolumeMenuEntry);
@@ -60,7 +60,7 @@ namespace Megalopolis
             MenuEntries.Add(this.GammaMenuEntry);
             MenuEntries.Add(this.GUITransparencyMenuEntry);
             MenuEntries.Add(this.LeftThumbstickSensitivityMenuEntry);
-            MenuEntries.Add(pMenuEntry);
+            MenuEntries.Add(backMenuEntry);
         }
 
         #endregion
