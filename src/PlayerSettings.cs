@@ -38,25 +38,25 @@ namespace Megalopolis
         /// </summary>
         public void GetHighestPlayerScore()
         {
-            int tempHighScore = Highscore.GetHighestScore();
+            int highestScore = Highscore.GetHighestScore();
             
             for (int i = 0; i < playerScoresStoryMode.Length; i++)
             {
-                if (playerScoresStoryMode[i] > tempHighScore)
+                if (playerScoresStoryMode[i] > highestScore)
                 {
-                    tempHighScore = playerScoresStoryMode[i];
+                    highestScore = playerScoresStoryMode[i];
                 }
             }
 
             for (int i = 0; i < playerScoresFreeMode.Length; i++)
             {
-                if (playerScoresFreeMode[i] > tempHighScore)
+                if (playerScoresFreeMode[i] > highestScore)
                 {
-                    tempHighScore = playerScoresFreeMode[i];
+                    highestScore = playerScoresFreeMode[i];
                 }
             }
 
-            playerHighestScore = tempHighScore;
+            playerHighestScore = highestScore;
             // The "0,0" format always prints at least two digits, so 5 would become "05" and
             // 1234567 becomes "1,234,567". Zero and negative values therefore go to the "0"
             // branch.
