@@ -138,35 +138,34 @@ namespace Megalopolis
             spriteBatch.Draw(textureBackground, new Vector2(viewportSize.X / 2 - textureBackground.Width / 2, viewportSize.Y / 2 - textureBackground.Height / 2), new Color(fade, fade, fade, fade));
 
 
-            // Here the names are swapped compared with the purchase screen: black is the outline
-            // and white the main text.
-            Color colorFontBuy = new Color(0, 0, 0, TransitionAlpha);
+            // Unlike the purchase screen, black is the outline and white the main text.
+            Color outlineColor = new Color(0, 0, 0, TransitionAlpha);
             Color fontColor = new Color(255, 255, 255, TransitionAlpha);
             Color colorIcon = new Color(255, 255, 255, TransitionAlpha);
 
-            string worldString = "Press     or     to start";
+            string promptString = "Press     or     to start";
             // The same layout rule applies as on the purchase screen: text at -355, with glyphs 30
             // pixels higher at -385.
-            Vector2 stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(worldString).X / 2), GlobalSettings.PreferredBackBufferHeight - 355);
+            Vector2 stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(promptString).X / 2), GlobalSettings.PreferredBackBufferHeight - 355);
 
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "Press", new Vector2(stringPos.X - 1, stringPos.Y - 1), colorFontBuy);
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "Press", new Vector2(stringPos.X + 1, stringPos.Y + 1), colorFontBuy);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "Press", new Vector2(stringPos.X - 1, stringPos.Y - 1), outlineColor);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "Press", new Vector2(stringPos.X + 1, stringPos.Y + 1), outlineColor);
             spriteBatch.DrawString(GlobalSettings.fontLarge, "Press", stringPos, fontColor);
 
-            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(worldString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press ").X, GlobalSettings.PreferredBackBufferHeight - 385);
+            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(promptString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press ").X, GlobalSettings.PreferredBackBufferHeight - 385);
             spriteBatch.DrawString(GlobalSettings.fontController, "'", stringPos, colorIcon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
 
-            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(worldString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     ").X, GlobalSettings.PreferredBackBufferHeight - 355);
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "or", new Vector2(stringPos.X - 1, stringPos.Y - 1), colorFontBuy);
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "or", new Vector2(stringPos.X + 1, stringPos.Y + 1), colorFontBuy);
+            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(promptString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     ").X, GlobalSettings.PreferredBackBufferHeight - 355);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "or", new Vector2(stringPos.X - 1, stringPos.Y - 1), outlineColor);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "or", new Vector2(stringPos.X + 1, stringPos.Y + 1), outlineColor);
             spriteBatch.DrawString(GlobalSettings.fontLarge, "or", stringPos, fontColor);
 
-            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(worldString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     or ").X, GlobalSettings.PreferredBackBufferHeight - 385);
+            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(promptString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     or ").X, GlobalSettings.PreferredBackBufferHeight - 385);
             spriteBatch.DrawString(GlobalSettings.fontController, "%", stringPos, colorIcon, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0.0f);
 
-            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(worldString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     or     ").X, GlobalSettings.PreferredBackBufferHeight - 355);
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "to start", new Vector2(stringPos.X - 1, stringPos.Y - 1), colorFontBuy);
-            spriteBatch.DrawString(GlobalSettings.fontLarge, "to start", new Vector2(stringPos.X + 1, stringPos.Y + 1), colorFontBuy);
+            stringPos = new Vector2((GlobalSettings.PreferredBackBufferWidth / 2 - GlobalSettings.fontLarge.MeasureString(promptString).X / 2) + GlobalSettings.fontLarge.MeasureString("Press     or     ").X, GlobalSettings.PreferredBackBufferHeight - 355);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "to start", new Vector2(stringPos.X - 1, stringPos.Y - 1), outlineColor);
+            spriteBatch.DrawString(GlobalSettings.fontLarge, "to start", new Vector2(stringPos.X + 1, stringPos.Y + 1), outlineColor);
             spriteBatch.DrawString(GlobalSettings.fontLarge, "to start", stringPos, fontColor);
 
 
