@@ -679,13 +679,13 @@ namespace Megalopolis
 
                     color = new Color(255, 255, 255, TransitionAlpha);
                     spriteBatch.DrawString(GlobalSettings.fontMedium, message, vectorMessage, color);
-                    spriteBatch.DrawString(GlobalSettings.fontMedium, countingScores, new Vector2(vectorMessage.X + (int)320, vectorMessage.Y), color);
+                    spriteBatch.DrawString(GlobalSettings.fontMedium, countingScores, new Vector2(vectorMessage.X + 320, vectorMessage.Y), color);
 
                     Int32 offset = 150;
                     spriteBatch.DrawString(GlobalSettings.fontMedium, "Buildings build:", new Vector2(vectorMessage.X + vectorMessageLength.X + offset, vectorMessage.Y), color);
                     spriteBatch.DrawString(GlobalSettings.fontMedium, "-----------------", new Vector2(vectorMessage.X + vectorMessageLength.X + offset, vectorMessage.Y + 22), color);
                     spriteBatch.DrawString(GlobalSettings.fontMedium, stats, new Vector2(vectorMessage.X + vectorMessageLength.X + offset, vectorMessage.Y + 44), color);
-                    spriteBatch.DrawString(GlobalSettings.fontMedium, statNumbers, new Vector2(vectorMessage.X + vectorMessageLength.X + offset + (int)320, vectorMessage.Y + 44), color);
+                    spriteBatch.DrawString(GlobalSettings.fontMedium, statNumbers, new Vector2(vectorMessage.X + vectorMessageLength.X + offset + 320, vectorMessage.Y + 44), color);
 
                     // The unlock notice waits until counting has finished, and then one more
                     // second of accumulated draw time. Its sound plays only once.

@@ -108,7 +108,7 @@ namespace Megalopolis
                     // TransitionAlpha runs from 0 to 255. Scaling by 2/3 tops out at 255 * 2 / 3 =
                     // 170, which matches the Active value, so the dimming does not jump when the
                     // transition ends.
-                    ScreenManager.FadeBackBufferToBlack(((int)TransitionAlpha * 2) / 3);
+                    ScreenManager.FadeBackBufferToBlack((TransitionAlpha * 2) / 3);
                 }
                 else if (ScreenState == ScreenState.Active)
                 {
@@ -116,7 +116,7 @@ namespace Megalopolis
                 }
                 else if (ScreenState == ScreenState.TransitionOff)
                 {
-                    ScreenManager.FadeBackBufferToBlack(((int)TransitionAlpha * 2) / 3);
+                    ScreenManager.FadeBackBufferToBlack((TransitionAlpha * 2) / 3);
                 }
             }
             base.Draw(gameTime);
