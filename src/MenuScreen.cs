@@ -386,7 +386,7 @@ namespace Megalopolis
 
 
             // Draw Back (Red Button)
-            if (menuTitle == GlobalSettings.titleHelpAndOptions || menuTitle == "Select Game Mode" || menuTitle.StartsWith("Select a level") || menuTitle == GlobalSettings.titleSettingsMenu)
+            if (menuTitle == GlobalSettings.titleHelpAndOptions || menuTitle == GlobalSettings.titleSelectGameMode || menuTitle.StartsWith(GlobalSettings.titleSelectLevelMenu) || menuTitle == GlobalSettings.titleSettingsMenu)
             {
                 // The Back hint starts after the measured width of " Select ", where the spaces
                 // leave a gap. Y moves back up to the glyph row.
