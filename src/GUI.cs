@@ -36,7 +36,7 @@ namespace Megalopolis
 
         private Texture2D icon_Desert;
         private Texture2D icon_Fire;
-        private Texture2D icon_Strom;
+        private Texture2D icon_Storm;
 
         private System.TimeSpan naturalDesasterTimeSpan = System.TimeSpan.FromSeconds(4);
         private System.TimeSpan naturalDesasterCurrentTimeSpan = System.TimeSpan.Zero;
@@ -95,7 +95,7 @@ namespace Megalopolis
             
             icon_Desert = contentManager.Load<Texture2D>("Texture\\GUI\\Icon_Desert");
             icon_Fire = contentManager.Load<Texture2D>("Texture\\GUI\\Icon_Fire");
-            icon_Strom = contentManager.Load<Texture2D>("Texture\\GUI\\Icon_Storm");
+            icon_Storm = contentManager.Load<Texture2D>("Texture\\GUI\\Icon_Storm");
 
             viewport = graphicsDevice.Viewport;
             // Lit and dimmed tints for the controller button glyphs in DrawButtons.
@@ -644,7 +644,7 @@ namespace Megalopolis
                 spriteBatch.Draw(icon_Fire, new Vector2(GlobalSettings.PreferredBackBufferWidth / 2 + icon_Fire.Width + 10 - icon_Fire.Width / 2 - linearSmooth * 20, GlobalSettings.PreferredBackBufferHeight * 0.1f - linearSmooth * 20), new Rectangle(0, 0, icon_Fire.Width, icon_Fire.Height), Color.White, 0, Vector2.Zero, 1 + linearSmooth, SpriteEffects.None, 0);
             }
             if (GlobalSettings.currentLevel.storm) {
-                spriteBatch.Draw(icon_Strom, new Vector2(GlobalSettings.PreferredBackBufferWidth / 2 - icon_Strom.Width - 10 - icon_Strom.Width / 2 - linearSmooth * 20, GlobalSettings.PreferredBackBufferHeight * 0.1f - linearSmooth * 20), new Rectangle(0, 0, icon_Strom.Width, icon_Strom.Height), Color.White, 0, Vector2.Zero, 1 + linearSmooth, SpriteEffects.None, 0);
+                spriteBatch.Draw(icon_Storm, new Vector2(GlobalSettings.PreferredBackBufferWidth / 2 - icon_Storm.Width - 10 - icon_Storm.Width / 2 - linearSmooth * 20, GlobalSettings.PreferredBackBufferHeight * 0.1f - linearSmooth * 20), new Rectangle(0, 0, icon_Storm.Width, icon_Storm.Height), Color.White, 0, Vector2.Zero, 1 + linearSmooth, SpriteEffects.None, 0);
             }
         }
 
