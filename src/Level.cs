@@ -777,7 +777,7 @@ namespace Megalopolis
                         // at the previous step, then picks the next one. stormDirection therefore
                         // always points one step ahead of the marked field.
                         ChangeStormPosition();
-                        NewStromPosition();
+                        NewStormPosition();
                         stormMovementTimer = 0;
                     }
                 }
@@ -1316,7 +1316,7 @@ namespace Megalopolis
                 } while (attempts <= maxAttempts && (int)currentFields[y, x].currentFieldTypeEnum < 30);
             }
 
-            // The new position is reset and then chosen by NewStromPosition below. The storm is
+            // The new position is reset and then chosen by NewStormPosition below. The storm is
             // marked on its start field right away.
             newStormPositionX = 0;
             newStormPositionY = 0;
@@ -1326,13 +1326,13 @@ namespace Megalopolis
 
             GlobalSettings.SoundSystem.Play2DCue("gau_storm_intro");
             stormCue = GlobalSettings.SoundSystem.Play2DCue("gau_storm");
-            NewStromPosition();
+            NewStormPosition();
         }
 
         /// <summary>
         /// Moves the storm one step into a random direction.
         /// </summary>
-        public void UpdateStrom()
+        public void UpdateStorm()
         {
             int stepX;
             int stepY;
@@ -1344,7 +1344,7 @@ namespace Megalopolis
         /// <summary>
         /// Chooses the next storm position and its direction.
         /// </summary>
-        public void NewStromPosition()
+        public void NewStormPosition()
         {
             int stepX;
             int stepY;
