@@ -38,7 +38,7 @@ namespace Megalopolis
         private Texture2D icon_Fire;
         private Texture2D icon_Storm;
 
-        private System.TimeSpan naturalDesasterTimeSpan = System.TimeSpan.FromSeconds(4);
+        private System.TimeSpan naturalDesasterTimeSpan = System.TimeSpan.FromSeconds(GlobalSettings.NaturalDesasterTimeSpan);
         private System.TimeSpan naturalDesasterCurrentTimeSpan = System.TimeSpan.Zero;
 
         private Vector2 guiPosition = new Vector2(0, 0);
