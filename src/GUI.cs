@@ -207,9 +207,9 @@ namespace Megalopolis
                 translationAreaCenter.Z = -496;
 
                 //update position 
-                positionInWorld.X = translationAreaCenter.X + 992 - (float)positionX - 2;
+                positionInWorld.X = translationAreaCenter.X + 992 - positionX - 2;
                 positionInWorld.Y = translationAreaCenter.Y + positionZ;
-                positionInWorld.Z = translationAreaCenter.Z + 992 - (float)positionY - 2;
+                positionInWorld.Z = translationAreaCenter.Z + 992 - positionY - 2;
 
                 //calculate projected screen position of 3d-position
                 Vector3 projectedPosition = viewport.Project(positionInWorld,
