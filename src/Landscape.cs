@@ -128,7 +128,7 @@ namespace Megalopolis
         protected override void LoadContent()
         {
             // Loads the Landscape effect.
-            effect = (Effect)contentManager.Load<Effect>(@"Effect\Landscape");
+            effect = contentManager.Load<Effect>(@"Effect\Landscape");
            
             // Generates a texture with one float per pixel.
             generateLandscapeTexture(ref heightTexture, out heightSingleFormatTexture);
@@ -184,7 +184,7 @@ namespace Megalopolis
                     // The shadow texture is only bound when shadows are on. Otherwise the shader
                     // is told not to sample it.
                     effect.Parameters["UseShadow"].SetValue(true);
-                    effect.Parameters["ShadowTexture"].SetValue((Texture)depthTexture);
+                    effect.Parameters["ShadowTexture"].SetValue(depthTexture);
                 }
                 else
                 {
@@ -216,26 +216,26 @@ namespace Megalopolis
             // no border overlay is drawn.
             if (!ThreeD.MakeScreenshot)
             {
-                effect.Parameters["BorderTexture"].SetValue((Texture)borderTexture);
+                effect.Parameters["BorderTexture"].SetValue(borderTexture);
             }
             else
             {
-                effect.Parameters["BorderTexture"].SetValue((Texture)emptyTexture);
+                effect.Parameters["BorderTexture"].SetValue(emptyTexture);
             }
 
-            effect.Parameters["BorderInformationTexture"].SetValue((Texture)borderInformationTexture);
-            effect.Parameters["LandscapeInformationTexture"].SetValue((Texture)landscapeInformationTexture);
+            effect.Parameters["BorderInformationTexture"].SetValue(borderInformationTexture);
+            effect.Parameters["LandscapeInformationTexture"].SetValue(landscapeInformationTexture);
 
-            effect.Parameters["SandTexture"].SetValue((Texture)sandTexture);
-            effect.Parameters["GrassTexture"].SetValue((Texture)grassTexture);
-            effect.Parameters["HighlandTexture"].SetValue((Texture)highlandTexture);
-            effect.Parameters["RockTexture"].SetValue((Texture)rockTexture);
-            effect.Parameters["SnowTexture"].SetValue((Texture)snowTexture);
-            effect.Parameters["AsphaltTexture"].SetValue((Texture)asphaltTexture);
-            effect.Parameters["DesertTexture"].SetValue((Texture)desertTexture);
+            effect.Parameters["SandTexture"].SetValue(sandTexture);
+            effect.Parameters["GrassTexture"].SetValue(grassTexture);
+            effect.Parameters["HighlandTexture"].SetValue(highlandTexture);
+            effect.Parameters["RockTexture"].SetValue(rockTexture);
+            effect.Parameters["SnowTexture"].SetValue(snowTexture);
+            effect.Parameters["AsphaltTexture"].SetValue(asphaltTexture);
+            effect.Parameters["DesertTexture"].SetValue(desertTexture);
 
             effect.Parameters["ShowLevelTexture"].SetValue(ModelSettings.showLevelTexture);
-            effect.Parameters["LevelTexture"].SetValue((Texture)overlayTexture);
+            effect.Parameters["LevelTexture"].SetValue(overlayTexture);
 
             // Set the effect variables            
             effect.Begin();
@@ -280,7 +280,7 @@ namespace Megalopolis
                 {
                     // Only the red channel is used. For example, R = 128 becomes 128/255, about
                     // 0.502.
-                    landscapeTextureArray[width * i + j] = (float)((float)heightArray[width * i + j].R / (float)255);
+                    landscapeTextureArray[width * i + j] = (float)heightArray[width * i + j].R / 255;
                 }
             }
 
