@@ -336,28 +336,28 @@ namespace Megalopolis
                     currentWidth  = ((width - 1)  - widthCounter);
 
                     // Left upper corner
-                    float center = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
+                    float upperLeft = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
 
                     // Right upper corner
-                    float right = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
+                    float upperRight = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
                     
                     // Left lower corner
-                    float left = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
+                    float lowerLeft = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
                     
                     // Right lower corner
-                    float forward = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
+                    float lowerRight = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
 
-                    float firstMax = Math.Max(center, right);
-                    float secondMax = Math.Max(left, forward);
+                    float firstMax = Math.Max(upperLeft, upperRight);
+                    float secondMax = Math.Max(lowerLeft, lowerRight);
                     float maxPoint = Math.Max(firstMax, secondMax);
 
-                    float variable = 10.0f;
+                    float tolerance = 10.0f;
                     // If any corner is more than 10 height units below the highest one, the cell
                     // counts as uneven and gets the fixed value 25.
-                    if (  Math.Abs(maxPoint - center) > variable ||
-                          Math.Abs(maxPoint - right) > variable ||
-                          Math.Abs(maxPoint - left) > variable ||
-                          Math.Abs(maxPoint - forward) > variable )
+                    if (  Math.Abs(maxPoint - upperLeft) > tolerance ||
+                          Math.Abs(maxPoint - upperRight) > tolerance ||
+                          Math.Abs(maxPoint - lowerLeft) > tolerance ||
+                          Math.Abs(maxPoint - lowerRight) > tolerance )
                     {
                         maxPoint = 25;
                     }
@@ -409,29 +409,29 @@ namespace Megalopolis
             currentHeight = (31 - currentHeight);
 
             // Left upper corner
-            float center = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
+            float upperLeft = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
 
             // Right upper corner
-            float right = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
+            float upperRight = landscapeTextureArray[((currentHeight * cellSize) + 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
 
             // Left lower corner
-            float left = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
+            float lowerLeft = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + 1] * ModelSettings.maxHeightLevel;
 
             // Right lower corner
-            float forward = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
+            float lowerRight = landscapeTextureArray[((currentHeight * cellSize) + (cellSize - 1) - 1) * (height * cellSize) + (currentWidth * cellSize) + (cellSize - 1) - 1] * ModelSettings.maxHeightLevel;
 
             // The lowest of the same four inset corner samples.
-            float firstLow = Math.Min(center, right);
-            float secondLow = Math.Min(left, forward);
+            float firstLow = Math.Min(upperLeft, upperRight);
+            float secondLow = Math.Min(lowerLeft, lowerRight);
             float lowest = Math.Min(firstLow, secondLow);
 
-            float variable = 10.0f;
+            float tolerance = 10.0f;
             // If the corners spread by more than 10 height units, 255 is returned instead of a
             // real height.
-            if (Math.Abs(lowest - center) > variable ||
-                  Math.Abs(lowest - right) > variable ||
-                  Math.Abs(lowest - left) > variable ||
-                  Math.Abs(lowest - forward) > variable)
+            if (Math.Abs(lowest - upperLeft) > tolerance ||
+                  Math.Abs(lowest - upperRight) > tolerance ||
+                  Math.Abs(lowest - lowerLeft) > tolerance ||
+                  Math.Abs(lowest - lowerRight) > tolerance)
             {
                 lowest = 255;
             }
