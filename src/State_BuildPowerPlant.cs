@@ -82,7 +82,7 @@ namespace Megalopolis
                 Settings.allLevelSettings[0].buildLimitations[6] = 1;
 
                 // Fields are indexed row first, so Y comes before X.
-                GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].canBuildOn = true;
+                GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].canBuildOn = true;
 
                 if (GlobalSettings.CurrentTilePositionX == GlobalSettings.ArrowPositionX
                     && GlobalSettings.CurrentTilePositionY == GlobalSettings.ArrowPositionY)
@@ -96,7 +96,7 @@ namespace Megalopolis
             else
             {
                 // hide arrow when power plant is build and show arrow before the power plant is build
-                if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.DummyPowerPlant && !buildDone)
+                if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.DummyPowerPlant && !buildDone)
                 {
                     // Building limit 0 is closed again once the placeholder plant is set on the
                     // field.
@@ -110,15 +110,15 @@ namespace Megalopolis
                     }
                 }
                 // If the field is empty again, the arrow comes back so the player can retry.
-                if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].currentBuildingEnum == Settings.BuildingEnumerator.Empty
-                    && GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.Empty)
+                if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].currentBuildingEnum == Settings.BuildingEnumerator.Empty
+                    && GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.Empty)
                 {
                     GlobalSettings.ShowArrow = true;
                 }
 
 
                 // tell player he want build a wind power plant
-                if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.PowerPlantWind
+                if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].futureBuildingEnum == Settings.BuildingEnumerator.PowerPlantWind
                     && this.changeText && !buildDone)
                 {
                     this.changeText = false;
@@ -127,12 +127,12 @@ namespace Megalopolis
                     GlobalSettings.SoundSystem.Play2DCue("tutorial_voice");
 
                     // we need to trick the game to load model only!
-                    GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].futureBuildingEnum = Settings.BuildingEnumerator.StubbedLand;
+                    GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].futureBuildingEnum = Settings.BuildingEnumerator.StubbedLand;
                     GlobalSettings.ShowArrow = false;
                 }
 
                 // tell player what happens after power plant is build
-                if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].currentBuildingEnum == Settings.BuildingEnumerator.PowerPlantWind
+                if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].currentBuildingEnum == Settings.BuildingEnumerator.PowerPlantWind
                     && !buildDone)
                 {
                     // Set once when the wind plant is finished; buildDone stops a repeat.
@@ -156,7 +156,7 @@ namespace Megalopolis
                     }
 
                     // tell player what building upgrading means
-                    if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].futureBuildingLevel == 2
+                    if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].futureBuildingLevel == 2
                         && changeText)
                     {
                         changeText = false;
@@ -166,7 +166,7 @@ namespace Megalopolis
                     }
 
                     // switch to next section in tutorial
-                    if (GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].currentBuildingLevel == 2)
+                    if (GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].currentBuildingLevel == 2)
                     {
                         GlobalSettings.tutorialText = TutorialDisplay.TutorialText.Text35;
                         GlobalSettings.robotWholeElapsedTime = TimeSpan.Zero;
@@ -182,7 +182,7 @@ namespace Megalopolis
             // after this step.
             Settings.allLevelSettings[0].buildLimitations[0] = 0;
             Settings.allLevelSettings[0].buildLimitations[6] = 0;
-            GlobalSettings.currentLevel.currentFields[(int)GlobalSettings.ArrowPositionY, (int)GlobalSettings.ArrowPositionX].canBuildOn = false;
+            GlobalSettings.currentLevel.currentFields[GlobalSettings.ArrowPositionY, GlobalSettings.ArrowPositionX].canBuildOn = false;
         }
     }
 }
