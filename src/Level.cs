@@ -1014,7 +1014,7 @@ namespace Megalopolis
                         // desert code.
                         currentFields[row, column].previousFieldType = currentFields[row, column].currentFieldType;
                         currentFields[row, column].previousFieldTypeEnum = currentFields[row, column].currentFieldTypeEnum;
-                        currentFields[row, column].currentFieldType = 0;
+                        currentFields[row, column].currentFieldType = (int)Settings.FieldTypes.sea;
                         currentFields[row, column].currentFieldTypeEnum = Settings.FieldTypes.sea;
                     }
                 }
@@ -1025,7 +1025,7 @@ namespace Megalopolis
         {
             // Type 40 and 30 fields flood. So do fields whose previous type was 40, such as land
             // that was turned into desert first.
-            return field.currentFieldType == 40 || field.currentFieldType == 30 || field.previousFieldType == 40;
+            return field.currentFieldType == (int)Settings.FieldTypes.floodArea || field.currentFieldType == (int)Settings.FieldTypes.river || field.previousFieldType == (int)Settings.FieldTypes.floodArea;
         }
 
         #endregion
@@ -1197,7 +1197,7 @@ namespace Megalopolis
 
             currentFields[row, column].previousFieldType = currentFields[row, column].currentFieldType;
             currentFields[row, column].previousFieldTypeEnum = currentFields[row, column].currentFieldTypeEnum;
-            currentFields[row, column].currentFieldType = 10;
+            currentFields[row, column].currentFieldType = (int)Settings.FieldTypes.desert;
             currentFields[row, column].currentFieldTypeEnum = Settings.FieldTypes.desert;
             // Only fields with spreadDesert set grow. Seeding turns it on for this first field.
             currentFields[row, column].spreadDesert = true;
@@ -1263,7 +1263,7 @@ namespace Megalopolis
                     {
                         currentFields[targetRow, targetColumn].previousFieldType = currentFields[targetRow, targetColumn].currentFieldType;
                         currentFields[targetRow, targetColumn].previousFieldTypeEnum = currentFields[targetRow, targetColumn].currentFieldTypeEnum;
-                        currentFields[targetRow, targetColumn].currentFieldType = 10;
+                        currentFields[targetRow, targetColumn].currentFieldType = (int)Settings.FieldTypes.desert;
                         currentFields[targetRow, targetColumn].currentFieldTypeEnum = Settings.FieldTypes.desert;
                         GlobalSettings.SoundSystem.Play2DCue("gau_desert_grow");
                     }
@@ -1601,7 +1601,7 @@ namespace Megalopolis
                     int futureBuilding = currentFields[row, column].futureBuilding;
 
                     // Fields of type 30 supply water themselves, without a building.
-                    if (currentFields[row, column].currentFieldType == 30)
+                    if (currentFields[row, column].currentFieldType == (int)Settings.FieldTypes.river)
                     {
                         waterTileMap[row, column] = 1;
                     }
@@ -1653,7 +1653,7 @@ namespace Megalopolis
             {
                 for (int column = 0; column < 32; column++)
                 {
-                    if (currentFields[row, column].currentFieldType == 30)
+                    if (currentFields[row, column].currentFieldType == (int)Settings.FieldTypes.river)
                     {
                         waterTileMap[row, column] = 1;
                         continue;
