@@ -462,7 +462,7 @@ namespace Megalopolis
                         currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.PowerPlantWater &&
                         currentFields[row, column].currentBuildingEnum != Settings.BuildingEnumerator.Slums)
                     {
-                        currentFields[row, column].currentBuilding = 0;
+                        currentFields[row, column].currentBuilding = (int)Settings.BuildingEnumerator.StubbedLand;
                         currentFields[row, column].currentBuildingEnum = Settings.BuildingEnumerator.StubbedLand;
                         currentFields[row, column].currentBuildingLevel = 1;
                     }
@@ -1608,38 +1608,38 @@ namespace Megalopolis
 
                     // Building code 7 feeds the water map, codes 1 to 6 the power map, 11 the
                     // environment map and 10 the consumer map.
-                    if (building == 7)
+                    if (building == (int)Settings.BuildingEnumerator.WaterTower)
                     {
                         UpdateInfluenceRadius(ref waterTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    else if (building >= 1 && building <= 6)
+                    else if (building >= (int)Settings.BuildingEnumerator.PowerPlantCoal && building <= (int)Settings.BuildingEnumerator.PowerPlantWind)
                     {
                         UpdateInfluenceRadius(ref powerTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    else if (building == 11)
+                    else if (building == (int)Settings.BuildingEnumerator.FactoryEnvironment)
                     {
                         UpdateInfluenceRadius(ref environmentTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    else if (building == 10)
+                    else if (building == (int)Settings.BuildingEnumerator.FactoryConsumergoods)
                     {
                         UpdateInfluenceRadius(ref consumerTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
 
                     // The future maps are filled from the building planned on the field, using the
                     // resource level of its next level.
-                    if (futureBuilding == 7)
+                    if (futureBuilding == (int)Settings.BuildingEnumerator.WaterTower)
                     {
                         UpdateInfluenceRadius(ref futureWaterTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
-                    else if (futureBuilding >= 1 && futureBuilding <= 6)
+                    else if (futureBuilding >= (int)Settings.BuildingEnumerator.PowerPlantCoal && futureBuilding <= (int)Settings.BuildingEnumerator.PowerPlantWind)
                     {
                         UpdateInfluenceRadius(ref futurePowerTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
-                    else if (futureBuilding == 11)
+                    else if (futureBuilding == (int)Settings.BuildingEnumerator.FactoryEnvironment)
                     {
                         UpdateInfluenceRadius(ref futureEnvironmentTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
-                    else if (futureBuilding == 10)
+                    else if (futureBuilding == (int)Settings.BuildingEnumerator.FactoryConsumergoods)
                     {
                         UpdateInfluenceRadius(ref futureConsumerTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
@@ -1659,11 +1659,11 @@ namespace Megalopolis
                         continue;
                     }
 
-                    if (currentFields[row, column].currentBuilding == 7)
+                    if (currentFields[row, column].currentBuilding == (int)Settings.BuildingEnumerator.WaterTower)
                     {
                         UpdateInfluenceRadius(ref waterTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    if (currentFields[row, column].futureBuilding == 7)
+                    if (currentFields[row, column].futureBuilding == (int)Settings.BuildingEnumerator.WaterTower)
                     {
                         UpdateInfluenceRadius(ref futureWaterTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
@@ -1677,11 +1677,11 @@ namespace Megalopolis
             {
                 for (int column = 0; column < 32; column++)
                 {
-                    if (currentFields[row, column].currentBuilding >= 1 && currentFields[row, column].currentBuilding <= 6)
+                    if (currentFields[row, column].currentBuilding >= (int)Settings.BuildingEnumerator.PowerPlantCoal && currentFields[row, column].currentBuilding <= (int)Settings.BuildingEnumerator.PowerPlantWind)
                     {
                         UpdateInfluenceRadius(ref powerTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    if (currentFields[row, column].futureBuilding >= 1 && currentFields[row, column].futureBuilding <= 6)
+                    if (currentFields[row, column].futureBuilding >= (int)Settings.BuildingEnumerator.PowerPlantCoal && currentFields[row, column].futureBuilding <= (int)Settings.BuildingEnumerator.PowerPlantWind)
                     {
                         UpdateInfluenceRadius(ref futurePowerTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
@@ -1695,11 +1695,11 @@ namespace Megalopolis
             {
                 for (int column = 0; column < 32; column++)
                 {
-                    if (currentFields[row, column].currentBuilding == 11)
+                    if (currentFields[row, column].currentBuilding == (int)Settings.BuildingEnumerator.FactoryEnvironment)
                     {
                         UpdateInfluenceRadius(ref environmentTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    if (currentFields[row, column].futureBuilding == 11)
+                    if (currentFields[row, column].futureBuilding == (int)Settings.BuildingEnumerator.FactoryEnvironment)
                     {
                         UpdateInfluenceRadius(ref futureEnvironmentTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
@@ -1713,11 +1713,11 @@ namespace Megalopolis
             {
                 for (int column = 0; column < 32; column++)
                 {
-                    if (currentFields[row, column].currentBuilding == 10)
+                    if (currentFields[row, column].currentBuilding == (int)Settings.BuildingEnumerator.FactoryConsumergoods)
                     {
                         UpdateInfluenceRadius(ref consumerTileMap, row, column, GetResourceLevel(row, column, false), false);
                     }
-                    if (currentFields[row, column].futureBuilding == 10)
+                    if (currentFields[row, column].futureBuilding == (int)Settings.BuildingEnumerator.FactoryConsumergoods)
                     {
                         UpdateInfluenceRadius(ref futureConsumerTileMap, row, column, GetResourceLevel(row, column, true), true);
                     }
