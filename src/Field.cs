@@ -532,7 +532,7 @@ namespace Megalopolis
 
                 // This building adds the coverage map values for consumer goods, water and power
                 // to its capacity, and the total is capped at 9.
-                if (currentBuilding == 8)
+                if (currentBuilding == (int)Settings.BuildingEnumerator.House)
                 {
                     if (hasConsumergoods == true)
                     {
