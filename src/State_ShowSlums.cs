@@ -29,7 +29,7 @@ namespace Megalopolis
                 GlobalSettings.ArrowColor = ArrowColor.Yellow;
                 GlobalSettings.ArrowPositionX = 17;
                 GlobalSettings.ArrowPositionY = 18;
-                GlobalSettings.currentLevel.currentFields[18, 17].currentBuilding = 12;
+                GlobalSettings.currentLevel.currentFields[18, 17].currentBuilding = (int)Settings.BuildingEnumerator.Slums;
                 GlobalSettings.currentLevel.currentFields[18, 17].currentBuildingEnum = Settings.BuildingEnumerator.Slums;
                 GlobalSettings.ShowArrow = true;
 
