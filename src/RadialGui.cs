@@ -584,7 +584,7 @@ namespace Megalopolis
             }
             
             //Ziel-Gebaeude = Zieleingabe ist aktiv:
-            if (GlobalSettings.InputPlacingID == 12)
+            if (GlobalSettings.InputPlacingID == (int)Settings.BuildingEnumerator.Bulldozer)
             {
                 GlobalSettings.CursorBuilding = fieldUnderCursor.currentBuilding;
                 GlobalSettings.CursorBuildingEnum = fieldUnderCursor.currentBuildingEnum;

@@ -432,7 +432,7 @@ namespace Megalopolis
             if (IsActive)
             {
                 // While placing ID 12 is selected the text box is kept visible.
-                if (GlobalSettings.InputPlacingID == 12)
+                if (GlobalSettings.InputPlacingID == (int)Settings.BuildingEnumerator.Bulldozer)
                 {
                     GlobalSettings.fadeOutTextBox = false;
                 }
