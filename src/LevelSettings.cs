@@ -181,7 +181,7 @@ namespace Megalopolis
            
             if (this.bonusGoalBriefing != null) 
             {
-                int numb = 0;
+                int newLineIndex = 0;
 
                 pauseMenuBriefingText += "Bonus Goals:\n";
 
@@ -192,11 +192,11 @@ namespace Megalopolis
                     // Fixing PipelineError : remove the first
                     // false new line character, Trim then wraps
                     // the text at a preset number of characters
-                    numb = this.bonusGoalBriefing[i].IndexOf("\n");
+                    newLineIndex = this.bonusGoalBriefing[i].IndexOf("\n");
                     // Only the first newline is removed, and only if it is not at index 0.
-                    if (numb > 0)
+                    if (newLineIndex > 0)
                     {
-                        this.bonusGoalBriefing[i] = this.bonusGoalBriefing[i].Remove(numb, 1);
+                        this.bonusGoalBriefing[i] = this.bonusGoalBriefing[i].Remove(newLineIndex, 1);
                     }
 
                     Trim(ref this.bonusGoalBriefing[i]);              
